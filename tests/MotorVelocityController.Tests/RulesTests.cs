@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace MotorVelocityController_Example.Tests
+{
+	public class RulesTests
+	{
+		[Fact]
+		public void PID_DATA_round_trips_through_the_parameters_file_format()
+		{
+			string json = JsonConvert.SerializeObject(new PID_DATA(TunerMode.VELOCITY, 0.5, 1.5, 2, 3, 400, 5, 6, true, 7));
+			Assert.Equal("{\"mode\":1,\"rescaleFactor\":0.5,\"kp\":1.5,\"ki\":2.0,\"kd\":3.0,\"acceleration\":400.0,\"deadband\":5.0," +
+				"\"currentLimit\":6.0,\"useHallSensor\":true,\"surgeLimit\":7.0}", json);
+			Assert.Equal(json, JsonConvert.SerializeObject(JsonConvert.DeserializeObject<PID_DATA>(json)));
+		}
+
+		/// <summary>In Hall sensor mode an acceleration over the device's maximum (in rescaled units) is clipped and reported.</summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void Hall_sensor_mode_clips_the_acceleration_to_its_limit(bool over)
+		{
+			using (var x = new Example())
+			{
+				double max = x.Motor.MaxAcceleration / x.Motor.RescaleFactor;
+				string typed = (over ? max * 2 : max / 2).ToString();
+				x.Get<TextBox>("accelerationText").Text = typed;
+				CheckBox hall = x.Get<CheckBox>("hallSensorBox");
+				hall.Checked = true;
+				hall.Checked = false;
+				Assert.Equal(over ? x.Motor.MaxAcceleration.ToString() : typed, x.Text("accelerationText"));
+				Assert.Equal(over, x.Errors.Contains("Acceleration exceeds limit in Hall effect mode"));
+			}
+		}
+
+		/// <summary>Intervals of 1 s or more set the run timer and an axis of 2.2 intervals; others are refused.</summary>
+		[Theory]
+		[InlineData("3", 3, "3", null)]
+		[InlineData("0.5", 2, "0.5", "Test interval must be > 0 seconds!")]
+		[InlineData("soon", 2, "2", "Error setting interval")]
+		public void Test_interval_rule(string typed, double interval, string shown, string error)
+		{
+			using (var x = new Example())
+			{
+				x.Enter("intervalTxt", typed);
+				Assert.Equal(interval, x.Get<double>("tuningInterval"));
+				Assert.Equal(interval * 1000, x.Get<System.Timers.Timer>("intervalTimer").Interval);
+				Assert.Equal(shown, x.Text("intervalTxt"));
+				if (error == null)
+					Assert.All(x.Get<Chart>("VelocityChart").ChartAreas, a => Assert.Equal(interval * 2.2, a.AxisX.Maximum, 6));
+				else
+					Assert.Contains(error, x.Errors);
+			}
+		}
+
+		[Fact]
+		public void Sandbox_graph_keeps_only_the_chosen_number_of_seconds()
+		{
+			using (var x = new Example(attach: false))
+			{
+				x.Set("dataPoints", 10);
+				var samples = x.Get<ConcurrentQueue<double[]>>("GraphVelocitys");
+				for (int i = 0; i <= 300; i++)
+					samples.Enqueue(new[] { i / 10d, i, 100, 0.5 });
+				x.Click("graphTimer_Tick");
+				Chart chart = x.Get<Chart>("VelocityChart");
+				var points = chart.Series["MotorVelocity"].Points;
+				Assert.Equal(20, points[0].XValue);
+				Assert.Equal(30, points.Last().XValue);
+				Assert.Equal(points.Count, chart.Series["Duty Cycle"].Points.Count);
+			}
+		}
+	}
+}
