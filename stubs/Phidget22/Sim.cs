@@ -258,7 +258,9 @@ namespace Phidget22
             Post(x.ctx, x.OnAttach);
         }
 
-        static void Unbind(Phidget x)
+        // A channel the program closes itself gets no Detach event (the example keeps its
+        // inductance entry after closing the channel on a bad measurement).
+        static void Unbind(Phidget x, bool raise = true)
         {
             x.attached = false;
             if (x.st.OpenedBy == x)
@@ -268,7 +270,8 @@ namespace Phidget22
                 x.st.Motor.Stop();
                 x.st.Motor = null;
             }
-            Post(x.ctx, x.OnDetach);
+            if (raise)
+                Post(x.ctx, x.OnDetach);
         }
 
         internal static void Open(Phidget x, int timeout)
@@ -321,7 +324,7 @@ namespace Phidget22
                 x.open = false;
                 Opened.Remove(x);
                 if (x.attached)
-                    Unbind(x);
+                    Unbind(x, false);
                 x.attached = x.isManager && x.dev.live;
             }
         }
