@@ -69,6 +69,13 @@ namespace BrightIdeasSoftware
             };
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                tipTimer.Dispose();
+            base.Dispose(disposing);
+        }
+
         Control MonoPart(string name)
         {
             FieldInfo f = typeof(ListView).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -376,6 +383,8 @@ namespace BrightIdeasSoftware
 
         void UpdateEmptyListMsg()
         {
+            if (emptyLabel.Parent == null)
+                return;
             int h = EmptyListMsgFont.Height * 2;
             Size area = emptyLabel.Parent.ClientSize;
             emptyLabel.Bounds = new Rectangle(0, Math.Max(h, area.Height / 3 - h / 2), area.Width, h);

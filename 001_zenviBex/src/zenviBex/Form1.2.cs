@@ -1,5 +1,4 @@
 using BrightIdeasSoftware;
-using Exocortex.DSP;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Newtonsoft.Json;
 using Phidget22;
@@ -17,7 +16,6 @@ using System.Security.Policy;
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
-using OpenTK.Graphics;
 
 namespace zenviBex
 {
@@ -192,7 +190,7 @@ namespace zenviBex
 		{
 			// The small icon size is asked for at this window's DPI, not the system DPI, so
 			// per-monitor scaling gets a crisp icon.
-			int requiredIconSizeSmall = GetSystemMetricsForDpi(SM_CXSMICON, (uint)DeviceDpi);
+			int requiredIconSizeSmall = GetSystemMetricsForDpi(SM_CXSMICON, (uint)DpiHelper.DeviceDpi(this));
 
 			Assembly assembly = Assembly.GetExecutingAssembly();
 			string iconResourceName = assembly.GetManifestResourceNames()
@@ -229,7 +227,7 @@ namespace zenviBex
 		/// Errors are swallowed so a failed rescale never ends the app. The window just keeps its
 		/// old sizes.
 		/// </summary>
-		private void Form1_DpiChanged(object sender, DpiChangedEventArgs e)
+		private void Form1_DpiChanged(object sender, EventArgs e)
 		{
 			try
 			{
@@ -265,7 +263,7 @@ namespace zenviBex
 		{
 			// If DeviceDpi and startingDpi are both ints this is integer division, and 144/96
 			// gives 1, not 1.5.
-			float factor = (this.DeviceDpi / startingDpi);
+			float factor = (DpiHelper.DeviceDpi(this) / startingDpi);
 
 			//update menu font scaling
 			Font menuFont = new Font(startingMenuFont.FontFamily,
@@ -284,7 +282,7 @@ namespace zenviBex
 			statusStrip1.Font = statusFont;
 
 			//update menu scaling
-			float dpiScaling = (this.DeviceDpi / 96f);
+			float dpiScaling = (DpiHelper.DeviceDpi(this) / 96f);
 			// 96 DPI is the 100% baseline. At 144 DPI the icons become 24 px.
 			int iconSize = (int)Math.Round(16 * dpiScaling);
 			Size finalImageScalingSize = new Size(iconSize, iconSize);
@@ -298,7 +296,7 @@ namespace zenviBex
 			statusStrip1.ImageScalingSize = finalImageScalingSize;
 
 			// Rescale ObjectListView columns BEFORE loading images
-			float dpiScale = this.DeviceDpi / 96.0f;
+			float dpiScale = DpiHelper.DeviceDpi(this) / 96.0f;
 			RescaleDevicesTableColumns(dpiScale);
 
 			// Update ObjectListView image list with new DPI
@@ -313,7 +311,7 @@ namespace zenviBex
 			try
 			{
 				// Calculate target size for current DPI
-				float dpiScale = this.DeviceDpi / 96.0f;
+				float dpiScale = DpiHelper.DeviceDpi(this) / 96.0f;
 				// Same 16 px logical size as the menu icons, for example 20 px at 120 DPI.
 				int targetSize = (int)Math.Round(16 * dpiScale);
 
@@ -410,7 +408,7 @@ namespace zenviBex
 			{
 				devicesTableDesignLogicalWidths.Clear();
 				ColumnHeader[] columns = new ColumnHeader[devicesTable.Columns.Count];
-				devicesTable.Columns.CopyTo(columns, 0);
+				((System.Collections.ICollection)devicesTable.Columns).CopyTo(columns, 0);
 				foreach (ColumnHeader ch in columns)
 				{
 					OLVColumn olvCol = ch as OLVColumn;
@@ -723,7 +721,7 @@ namespace zenviBex
 
 		private void notifyIcon1_DoubleClick(object sender, EventArgs e)
 		{
-			if (WindowState == FormWindowState.Minimized)
+			if (WindowState == FormWindowState.Minimized || !Visible)
 				ShowFromTray();
 			else
 			{
@@ -926,7 +924,7 @@ namespace zenviBex
 			// RestoreBounds is used when maximized so the saved size is the normal one.
 			Rectangle bounds = (this.WindowState == FormWindowState.Normal) ? this.DesktopBounds : this.RestoreBounds;
 
-			float factor = ((float)this.DeviceDpi) / 96.0f;
+			float factor = ((float)DpiHelper.DeviceDpi(this)) / 96.0f;
 			// Width and height are stored in 96 DPI units, so 1500 px at 150% is saved as 1000. X
 			// and Y stay in raw pixels.
 			Rectangle newSetting = new Rectangle(bounds.X, bounds.Y, (int)(bounds.Width / factor), (int)(bounds.Height / factor));

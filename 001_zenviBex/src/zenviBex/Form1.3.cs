@@ -113,7 +113,7 @@ namespace zenviBex
 
         private void webserverLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            System.Diagnostics.Process.Start(webserverLink.Text);
+            Program.Open(webserverLink.Text);
         }
 
         private void wsDocrootTxt_TextChanged(object sender, EventArgs e)

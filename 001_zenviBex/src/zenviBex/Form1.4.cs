@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Configuration;
 using Microsoft.Win32;
-using RestSharp;
 using Newtonsoft.Json;
 
 namespace zenviBex
@@ -233,14 +232,8 @@ namespace zenviBex
 
         private void openLogsFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Shell execute with the "open" verb opens the folder in the default file browser
-            // rather than running anything.
-            Process.Start(new ProcessStartInfo()
-            {
-                FileName = logsPath.FullName,
-                UseShellExecute = true,
-                Verb = "open"
-            });
+            // Opens the folder in the default file browser rather than running anything.
+            Program.Open(logsPath.FullName);
         }
 
         private void calibrateMagnetometerToolStripMenuItem_Click(object sender, EventArgs e)
@@ -311,6 +304,52 @@ namespace zenviBex
             if (selectedDeviceTableItem == null)
                 return;
             downgradeFirmware(selectedDeviceTableItem);
+        }
+
+        FirmwareUpgradeController firmwareUpgrader = new FirmwareUpgradeController();
+        UpgradeProgressDialog upgradeWaitDialog;
+
+        /// <summary>
+        /// Sends the newest firmware image (or, with downgrade, the newest one older than the
+        /// running firmware) through the same worker and progress window as "Flash Firmware from
+        /// File".
+        /// </summary>
+        void upgradeFirmware(_Phidget_ListItem item, bool downgrade)
+        {
+            _Channel ch = item.children.OfType<_Channel>().FirstOrDefault();
+            if (ch == null)
+            {
+                MessageBox.Show(this, "Device has no channels", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            byte[] fwdata = FirmwareUpgradeController.firmwareImage(ch.phid, !downgrade);
+            if (fwdata == null)
+            {
+                MessageBox.Show(this, "No firmware " + (downgrade ? "downgrade" : "upgrade") + " available for this device.");
+                return;
+            }
+
+            try
+            {
+                upgradeWaitDialog = new UpgradeProgressDialog(downgrade ? UpgradeProgressDialog.FirmwareChangeMode.DOWNGRADE : UpgradeProgressDialog.FirmwareChangeMode.UPGRADE);
+                upgradeWaitDialog.Owner = this as Form;
+
+                BackgroundWorker worker = new BackgroundWorker();
+                worker.DoWork += new DoWorkEventHandler(firmwareUpgradeWorker_DoWork);
+                worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(firmwareUpgradeWorker_RunWorkerCompleted);
+                worker.RunWorkerAsync(new object[] { ch, fwdata });
+                upgradeWaitDialog.firmwareUpgrader = firmwareUpgrader;
+                upgradeWaitDialog.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Error during upgrade: " + ex.Message);
+            }
+        }
+
+        void downgradeFirmware(_Phidget_ListItem item)
+        {
+            upgradeFirmware(item, true);
         }
 
         private void flashDeviceFirmwareFromFileToolStripMenuItem_Click(object sender, EventArgs e)
@@ -394,6 +433,24 @@ namespace zenviBex
                 MessageBox.Show(this, "Error during upgrade: " + ex.Message);
             }
 
+        }
+
+        void firmwareUpgradeWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            object[] args = (object[])e.Argument;
+            firmwareUpgrader.upgrade(((_Channel)args[0]).phid, (byte[])args[1]);
+        }
+
+        void firmwareUpgradeWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            upgradeWaitDialog.Close();
+            if (e.Error is PhidgetException)
+                showPhidgetExceptionMessageBox("Error during upgrade", false, (PhidgetException)e.Error);
+            else if (e.Error != null)
+                MessageBox.Show(this, "Error during upgrade: " + e.Error.Message);
+            // The device detaches and attaches again with its new firmware, or stays in firmware
+            // upgrade mode after a failure; the tree shows whichever it is.
+            scheduleTreeUpdate();
         }
 
         

@@ -6,9 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Linq;
 using System.ServiceProcess;
-using belvelin.phidgetInventory;
 using System.Drawing.Design;
-using Microsoft.WindowsAPICodePack.Taskbar;
 using Newtonsoft.Json;
 
 namespace zenviBex
@@ -156,6 +154,94 @@ namespace zenviBex
                     MessageBox.Show(this, "Error adding server: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
+        }
+
+        PhidgetDownloads.PhidgetDownloadVersionInfo hub5000downloads;
+        Version hub5000latestversion;
+        Thread bonjourSBCs;
+
+        /// <summary>
+        /// Marks the SBCs whose firmware is older than the latest HUB5000 download. Until the
+        /// downloads are known no SBC is marked.
+        /// </summary>
+        void refreshNetworkPhidgetFirmwareUpgrades()
+        {
+            foreach (_PhidgetSBC_ListItem sbc in attachedPhidgetSBCs)
+                sbc.hasFirmwareUpgrade = sbc.firmwareOlderThan(hub5000latestversion);
+        }
+
+        private void sbcTable_FormatCell(object sender, BrightIdeasSoftware.FormatCellEventArgs e)
+        {
+            if (e.Column == sbcMacAddressColumn)
+                e.SubItem.Font = GetSBCMonoFont();
+        }
+
+        private void sbcTable_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            _PhidgetSBC_ListItem sbc = sbcTable.SelectedObject as _PhidgetSBC_ListItem;
+            SBCHostLabel.Text = (sbc != null) ? sbc.hostname : "";
+            SBCIPLabel.Text = (sbc != null) ? sbc.addr : "";
+        }
+
+        /// <summary>
+        /// An out-of-date SBC gets the upgrade dialog, any other its web interface.
+        /// </summary>
+        private void sbcTable_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            _PhidgetSBC_ListItem sbc = sbcTable.SelectedObject as _PhidgetSBC_ListItem;
+            if (sbc == null)
+                return;
+            try
+            {
+                if (sbc.hasFirmwareUpgrade)
+                {
+                    NetworkPhidgetUpgrade f = new NetworkPhidgetUpgrade(sbc, hub5000downloads.latest);
+                    f.ShowDialog(this);
+                }
+                else
+                    Program.Open("http://" + sbc.addr + "/index.html");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Error opening " + sbc.deviceName + ": " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            try
+            {
+                Program.Open(bonjourLink.Text);
+            }
+            catch
+            {
+            }
+        }
+
+        private void updatesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Updates ud = new Updates(this);
+            ud.Owner = this;
+            ud.ShowDialog();
+        }
+
+        /// <summary>
+        /// Opens the example for the channel's class in a thread of its own. The monitoring/control
+        /// dictionary of a server opens the list of its connections.
+        /// </summary>
+        void runExample(_Channel ch)
+        {
+            Form example;
+            if (ch.controlDict)
+                example = new ServerConnections(ch);
+            else if (ch.phid is MotorVelocityController)
+                example = new MotorVelocityController_Example.Form1((MotorVelocityController)ch.phid);
+            else
+            {
+                MessageBox.Show(this, "There is no example for " + ch.chClass + " channels in this program.", "Open Channel", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            example.RunInNewThread(true);
         }
 
         /// <summary>

@@ -8,23 +8,17 @@ using BrightIdeasSoftware;
 using System.Linq;
 using Microsoft.Win32;
 using System.Net.NetworkInformation;
-using static zenviBex.Util;
 using zenviBex.Properties;
 using System.ServiceProcess;
 using Phidget22;
 using Phidget22.Events;
 using System.Windows.Forms.DataVisualization.Charting;
-using static zenviBex.FlashFirmwareModule;
-using RestSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using OpenTK.Graphics.OpenGL;
-using Exocortex.DSP;
 using System.ComponentModel;
 using System.Runtime.Serialization.Formatters;
 using System.Security.Cryptography;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using zenviBex.ChannelControlPanels.LCD;
 
 namespace zenviBex
 {
@@ -944,7 +938,7 @@ namespace zenviBex
 			this.menuStrip1.Size = new System.Drawing.Size(492, 24);
 			this.menuStrip1.TabIndex = 2;
 			this.menuStrip1.Text = "menuStrip1";
-			this.menuStrip1.DpiChangedAfterParent += new System.EventHandler(this.menuStrip1_DpiChangedAfterParent);
+			DpiHelper.AddHandler(this.menuStrip1, "DpiChangedAfterParent", this.menuStrip1_DpiChangedAfterParent);
 			// 
 			// fileToolStripMenuItem
 			// 
@@ -1339,7 +1333,7 @@ namespace zenviBex
 			this.statusStrip1.Size = new System.Drawing.Size(492, 25);
 			this.statusStrip1.TabIndex = 3;
 			this.statusStrip1.Text = "statusStrip1";
-			this.statusStrip1.DpiChangedAfterParent += new System.EventHandler(this.statusStrip1_DpiChangedAfterParent);
+			DpiHelper.AddHandler(this.statusStrip1, "DpiChangedAfterParent", this.statusStrip1_DpiChangedAfterParent);
 			// 
 			// toolStripStatusLbl
 			// 
@@ -1449,7 +1443,7 @@ namespace zenviBex
 			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form1_FormClosed);
 			this.Load += new System.EventHandler(this.Form1_Load);
 			this.Shown += new System.EventHandler(this.Form1_Shown);
-			this.DpiChanged += new System.Windows.Forms.DpiChangedEventHandler(this.Form1_DpiChanged);
+			DpiHelper.AddHandler(this, "DpiChanged", this.Form1_DpiChanged);
 			this.Resize += new System.EventHandler(this.Form1_Resize);
 			this.toolbarMenu.ResumeLayout(false);
 			this.networkserviceTab.ResumeLayout(false);
@@ -1485,5 +1479,135 @@ namespace zenviBex
 			this.PerformLayout();
 
 		}
+
+		private System.ComponentModel.IContainer components = null;
+		private System.Windows.Forms.NotifyIcon notifyIcon1;
+		private System.Windows.Forms.ContextMenuStrip toolbarMenu;
+		private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
+		private System.Windows.Forms.TabPage networkserviceTab;
+		private System.Windows.Forms.GroupBox networkServiceSettingsGroup;
+		private System.Windows.Forms.GroupBox groupBox3;
+		private System.Windows.Forms.DataGridView dictionariesTable;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dictLabelColumn;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dictSerialColumn;
+		private System.Windows.Forms.DataGridViewCheckBoxColumn dictEnabledColumn;
+		private System.Windows.Forms.DataGridViewButtonColumn dictConfigBtn;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dictObjectColumn;
+		private System.Windows.Forms.Panel panel3;
+		private System.Windows.Forms.CheckBox dictEnableChk;
+		private System.Windows.Forms.CheckBox nsMonitoringControlDictChk;
+		private System.Windows.Forms.GroupBox groupBox2;
+		private System.Windows.Forms.Button docrootBrowseBtn;
+		private System.Windows.Forms.Label label8;
+		private System.Windows.Forms.TextBox wsDocrootTxt;
+		private System.Windows.Forms.Label label6;
+		private System.Windows.Forms.LinkLabel webserverLink;
+		private System.Windows.Forms.CheckBox webserverEnabledChk;
+		private System.Windows.Forms.TextBox webserverPortBox;
+		private System.Windows.Forms.Label label7;
+		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.CheckBox nsPublishChk;
+		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.ComboBox nsLogLevelCmb;
+		private System.Windows.Forms.CheckBox phidgetServerEnabledChk;
+		private System.Windows.Forms.Label label3;
+		private System.Windows.Forms.TextBox portBox;
+		private System.Windows.Forms.Label label5;
+		private System.Windows.Forms.TextBox passBox;
+		private System.Windows.Forms.Label label4;
+		private zenviBex.WaterMarkTextBox idBox;
+		private System.Windows.Forms.Panel panel1;
+		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.ComboBox startupType;
+		private System.Windows.Forms.Panel panel2;
+		private System.Windows.Forms.Button restartButton;
+		private System.Windows.Forms.Button startStopButton;
+		private System.Windows.Forms.Button getAdminRighstButton;
+		private System.Windows.Forms.TabPage devicesTab;
+		private BrightIdeasSoftware.TreeListView devicesTable;
+		private BrightIdeasSoftware.OLVColumn nameColumn;
+		private BrightIdeasSoftware.OLVColumn skuColumn;
+		private BrightIdeasSoftware.OLVColumn labelColumn;
+		private BrightIdeasSoftware.OLVColumn serialNumberColumn;
+		private BrightIdeasSoftware.OLVColumn channelColumn;
+		private BrightIdeasSoftware.OLVColumn versionColumn;
+		private System.Windows.Forms.TabControl tabControl1;
+		private System.Windows.Forms.TabPage sbcTab;
+		private System.Windows.Forms.Panel bonjourPanel;
+		private System.Windows.Forms.LinkLabel bonjourLink;
+		private System.Windows.Forms.Label noBonjourLabel;
+		private BrightIdeasSoftware.ObjectListView sbcTable;
+		private BrightIdeasSoftware.OLVColumn sbcDeviceColumn;
+		private BrightIdeasSoftware.OLVColumn sbcHostnameColumn;
+		private BrightIdeasSoftware.OLVColumn sbcMacAddressColumn;
+		private BrightIdeasSoftware.OLVColumn sbcVersionColumn;
+		private BrightIdeasSoftware.OLVColumn sbcFirmwareColumn;
+		private System.Windows.Forms.Panel panel4;
+		private System.Windows.Forms.Label label16;
+		private System.Windows.Forms.Label SBCHostLabel;
+		private System.Windows.Forms.Label SBCIPLabel;
+		private System.Windows.Forms.Label label17;
+		private System.Windows.Forms.MenuStrip menuStrip1;
+		private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem addServerToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
+		private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem deviceToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem portToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem channelToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem serverToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem updatesToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
+		private System.Windows.Forms.ToolStripMenuItem phidgetWebsiteToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem phidgetForumsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem phidgetSupportToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem phidgetContactsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem openLogsFolderToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem7;
+		private System.Windows.Forms.ToolStripMenuItem aboutPhidgetControlPanelToolStripMenuItem;
+		private System.Windows.Forms.ContextMenuStrip deviceMenuStrip;
+		private System.Windows.Forms.ToolStripMenuItem upgradeFirmwareToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem downgradeFirmwareToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem flashDeviceFirmwareFromFileToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem enterExitFirmwareUpgradeModeToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem rebootToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem5;
+		private System.Windows.Forms.ToolStripMenuItem setDeviceLabelToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem deviceCalibrateMagnetometerToolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem setVINTSpeedToolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem devicePropertiesToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem channelPropertiesToolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem enableChannelPersistenceToolStripMenuItem1;
+		private System.Windows.Forms.ContextMenuStrip portMenuStrip;
+		private System.Windows.Forms.ToolStripMenuItem enablePortPowerToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem disablePortPowerToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem4;
+		private System.Windows.Forms.ToolStripMenuItem enableAutoSetSpeedToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem disableAutoSetSpeedToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem6;
+		private System.Windows.Forms.ToolStripMenuItem enableFirmwareUpgradeModeToolStripMenuItem1;
+		private System.Windows.Forms.ContextMenuStrip channelMenuStrip;
+		private System.Windows.Forms.ToolStripMenuItem openSelectedChannelToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem channelCalibrateMagnetometerToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem channelPropertiesToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem enableChannelPersistenceToolStripMenuItem;
+		private System.Windows.Forms.ContextMenuStrip serverMenuStrip;
+		private System.Windows.Forms.ToolStripMenuItem enterPasswordToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem showServerClientsToolStripMenuItem;
+		private System.Windows.Forms.StatusStrip statusStrip1;
+		private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLbl;
+		private System.Windows.Forms.ToolStripStatusLabel toolStripServiceStatus;
+		private System.Windows.Forms.ToolStripStatusLabel firmwareUpgradeAvailableLabel;
+		private System.Windows.Forms.ToolStripDropDownButton productHelpDropDown;
+		private System.Windows.Forms.Timer updateTreeTimer;
+		private System.Windows.Forms.OpenFileDialog openFirmwareDialog;
+		private System.Windows.Forms.Label internalBuildLbl;
+		private System.Windows.Forms.Timer updatePortInfoTimer;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+		private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
 	}
 }

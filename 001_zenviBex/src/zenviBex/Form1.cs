@@ -1,6 +1,7 @@
 using BrightIdeasSoftware;
 using Microsoft.Win32;
 using Phidget22;
+using Phidget22.ExampleUtils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -51,7 +52,7 @@ namespace zenviBex
 
 			//Check to see if an instance of the application is already running.
 			//If there is, Show that window and quit, unless they started from StartStop, RestartService, ChangeParams, or ChangeOptions
-			foreach (Process clsProcess in Process.GetProcessesByName("ZenviBex"))
+			foreach (Process clsProcess in Program.GetProcessesByName("ZenviBex"))
 			{
 				// GetProcessesByName also returns this process, so it is skipped.
 				if (clsProcess.Id != Process.GetCurrentProcess().Id)
@@ -118,7 +119,7 @@ namespace zenviBex
 				// Width and height are stored at 96 DPI and scaled to the current DPI, while the
 				// position is not. For example, 800x600 saved and restored at 144 DPI gives a
 				// scale of 1.5 and a 1200x900 window.
-				float dpiScale = DeviceDpi / 96f;
+				float dpiScale = DpiHelper.DeviceDpi(this) / 96f;
 
 				DesktopBounds = new Rectangle(
 					savedLogicalPos.X,
@@ -572,7 +573,7 @@ namespace zenviBex
 				{
 					if (hkcuStartupRegKey.GetValue("ZenviBex") != null)
 					{
-						hkcuStartupRegKey.DeleteValue("zenviBex");
+						hkcuStartupRegKey.DeleteValue("ZenviBex");
 					}
 				}
 
@@ -589,7 +590,7 @@ namespace zenviBex
 						//If it exists and is wrong, fix it
 						if (startupRegKey.GetValue("ZenviBex").ToString() != correctStartupValue)
 						{
-							startupRegKey.SetValue("zenviBex", correctStartupValue, RegistryValueKind.String);
+							startupRegKey.SetValue("ZenviBex", correctStartupValue, RegistryValueKind.String);
 						}
 					}
 				}
@@ -857,6 +858,307 @@ namespace zenviBex
 					return null;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Startup behaviour passed as the first argument. StartMinimized must stay 4: the Run
+		/// value written by the options and the installer passes that number.
+		/// </summary>
+		public enum startupState
+		{
+			NONE,
+			StartStopServer,
+			RestartService,
+			ChangeParams,
+			StartMinimized = 4,
+			ChangeOptions,
+			StartNormal
+		}
+
+		delegate void UpdateHandler();
+
+		[DllImport("user32.dll", EntryPoint = "SendMessage")]
+		private static extern IntPtr SendMessage(HandleRef hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+		[DllImport("user32.dll", EntryPoint = "SendMessage")]
+		private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+		[DllImport("user32.dll")]
+		private static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+		[DllImport("user32.dll")]
+		private static extern bool AllowSetForegroundWindow(int dwProcessId);
+		[DllImport("user32.dll")]
+		private static extern int GetSystemMetricsForDpi(int nIndex, uint dpi);
+		[DllImport("user32.dll")]
+		private static extern bool ChangeWindowMessageFilterEx(IntPtr hWnd, uint msg, uint action, IntPtr pChangeFilterStruct);
+		[DllImport("user32.dll")]
+		private static extern uint RegisterWindowMessage(string lpString);
+
+		/// <summary>
+		/// Broadcast by a second instance to bring this one out of the tray. 0 if registration
+		/// failed.
+		/// </summary>
+		static readonly uint WM_SHOWINSTANCE = RegisterWindowMessage("ZenviBex_WM_SHOWINSTANCE");
+		static readonly IntPtr HWND_BROADCAST = new IntPtr(0xFFFF);
+		private const uint BCM_SETSHIELD = 0x0000160C;
+		private const int WM_SETICON = 0x0080;
+		private const int ICON_SMALL = 0;
+		private const int ICON_BIG = 1;
+		private const int SM_CXSMICON = 49;
+		private const uint MSGFLT_ALLOW = 1;
+		/// <summary>
+		/// Narrowest a neighbour of a fill column may become, in pixels at 96 DPI.
+		/// </summary>
+		private const int NeighbourColumnMinLogicalWidth = 30;
+
+		Pconf networkServerConfig;
+		FileInfo networkServerConfigFile;
+		ServiceController2 serviceController;
+		_Phidget_ListItem selectedDeviceTableItem;
+		List<_Phidget_ListItem> itemsToUpdate;
+		private LinkedList<KeyValuePair<ExpandCollapse, _Phidget_ListItem>> itemsToExpandCollapse;
+		List<_Phidget_ListItem> attachedPhidgets;
+		List<_PhidgetSBC_ListItem> attachedPhidgetSBCs;
+		ZenviBex man;
+		bool exit = false;
+		bool okToSaveSettings = false;
+		bool IsAdmin;
+		DirectoryInfo logsPath;
+		OptionsPane optionsPane;
+		List<Pconf> dictionaryConfigs = new List<Pconf>();
+		Thread getServiceStatusThread;
+		bool showUpdatesPending = false;
+		bool windowShown = false;
+		FormWindowState lastSavedWindowState;
+		Icon _currentDpiSmallIcon;
+		Icon _currentDpiLargeIcon;
+		float startingDpi;
+		Font startingMenuFont;
+		Font startingStatusFont;
+		Dictionary<OLVColumn, float> devicesTableDesignLogicalWidths;
+		Font sbcMonoFont;
+		/// <summary>
+		/// A plain release number such as "1.2.3", without a build suffix.
+		/// </summary>
+		System.Text.RegularExpressions.Regex shortFirmwareVersion;
+		bool adjustingColumnWidths = false;
+
+		public Form1()
+		{
+			InitializeComponent();
+
+			itemsToUpdate = new List<_Phidget_ListItem>();
+			itemsToExpandCollapse = new LinkedList<KeyValuePair<ExpandCollapse, _Phidget_ListItem>>();
+			attachedPhidgets = new List<_Phidget_ListItem>();
+			devicesTableDesignLogicalWidths = new Dictionary<OLVColumn, float>();
+			shortFirmwareVersion = new System.Text.RegularExpressions.Regex(@"^\d+(\.\d+)*$");
+
+			WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+			IsAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
+
+			optionsPane = new OptionsPane();
+
+			// The DPI the window was designed at, and its fonts, are the base of later rescaling.
+			startingDpi = DpiHelper.DeviceDpi(this);
+			startingMenuFont = menuStrip1.Font;
+			startingStatusFont = statusStrip1.Font;
+
+			// The main menu shows the same items as the right-click menus.
+			deviceToolStripMenuItem.DropDown = deviceMenuStrip;
+			portToolStripMenuItem.DropDown = portMenuStrip;
+			channelToolStripMenuItem.DropDown = channelMenuStrip;
+			serverToolStripMenuItem.DropDown = serverMenuStrip;
+
+			nsLogLevelCmb.DataSource = EnumHelper.ToList(typeof(LogLevel));
+
+			InitializeDevicesTable();
+		}
+
+		/// <summary>
+		/// The wake-up broadcast can reach any window of this thread. Those not sent to the form
+		/// itself are handled here; WndProc handles the rest.
+		/// </summary>
+		public bool PreFilterMessage(ref Message m)
+		{
+			if (m.Msg == WM_SHOWINSTANCE && WM_SHOWINSTANCE != 0 && IsHandleCreated && m.HWnd != Handle)
+			{
+				if (!exit) ShowFromTray();
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The network server stores its level as the lower-cased description of a LogLevel.
+		/// </summary>
+		LogLevel getLogLevel(string level)
+		{
+			foreach (LogLevel logLevel in Enum.GetValues(typeof(LogLevel)))
+			{
+				if (logLevel.GetDescription().ToLower() == level)
+					return logLevel;
+			}
+			return LogLevel.Info;
+		}
+
+		void disableDeviceMenuItems()
+		{
+			productHelpDropDown.Enabled = false;
+			openSelectedChannelToolStripMenuItem.Enabled = false;
+			channelPropertiesToolStripMenuItem.Enabled = false;
+			channelPropertiesToolStripMenuItem1.Enabled = false;
+			enableChannelPersistenceToolStripMenuItem.Enabled = false;
+			enableChannelPersistenceToolStripMenuItem1.Enabled = false;
+			channelCalibrateMagnetometerToolStripMenuItem.Enabled = false;
+			channelCalibrateMagnetometerToolStripMenuItem.Visible = false;
+			deviceCalibrateMagnetometerToolStripMenuItem1.Enabled = false;
+			deviceCalibrateMagnetometerToolStripMenuItem1.Visible = false;
+			devicePropertiesToolStripMenuItem.Enabled = false;
+			setDeviceLabelToolStripMenuItem.Enabled = false;
+			setVINTSpeedToolStripMenuItem1.Enabled = false;
+			setVINTSpeedToolStripMenuItem1.Visible = false;
+			upgradeFirmwareToolStripMenuItem.Enabled = false;
+			downgradeFirmwareToolStripMenuItem.Enabled = false;
+			flashDeviceFirmwareFromFileToolStripMenuItem.Enabled = false;
+			enterExitFirmwareUpgradeModeToolStripMenuItem.Enabled = false;
+			rebootToolStripMenuItem.Enabled = false;
+			enablePortPowerToolStripMenuItem.Enabled = false;
+			disablePortPowerToolStripMenuItem.Enabled = false;
+			enableFirmwareUpgradeModeToolStripMenuItem1.Enabled = false;
+			enableAutoSetSpeedToolStripMenuItem.Enabled = false;
+			disableAutoSetSpeedToolStripMenuItem.Enabled = false;
+			enterPasswordToolStripMenuItem.Enabled = false;
+			showServerClientsToolStripMenuItem.Enabled = false;
+		}
+
+		private void devicesTable_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			_Phidget_ListItem item = devicesTable.SelectedObject as _Phidget_ListItem;
+			if (item == null)
+			{
+				disableDeviceMenuItems();
+				selectedDeviceTableItem = null;
+				return;
+			}
+			setupDeviceMenus(item);
+		}
+
+		/// <summary>
+		/// Shows the menu for the kind of row clicked: server, device, port or channel. The local
+		/// computer has none.
+		/// </summary>
+		private void devicesTable_CellRightClick(object sender, CellRightClickEventArgs e)
+		{
+			_Phidget_ListItem item = e.Model as _Phidget_ListItem;
+			if (item == null)
+				return;
+			setupDeviceMenus(item);
+
+			if (item is _Computer)
+				e.MenuStrip = item.IsRemote ? serverMenuStrip : null;
+			else if (item is _Port)
+				e.MenuStrip = portMenuStrip;
+			else if (item is _Channel)
+				e.MenuStrip = channelMenuStrip;
+			else
+				e.MenuStrip = deviceMenuStrip;
+		}
+
+		private void devicesTable_CellToolTipShowing(object sender, ToolTipShowingEventArgs e)
+		{
+			_Phidget_ListItem item = e.Model as _Phidget_ListItem;
+			if (item == null)
+				return;
+
+			if (e.Column == versionColumn && item.firmwareUpgradeAvailable)
+				e.Text = "Firmware Upgrade Available";
+			else if (item is _Computer && item.IsRemote)
+				e.Text = item.peerName;
+			else if (item is _Channel)
+				e.Text = "Double Click to Open Channel";
+		}
+
+		private void devicesTable_MouseDoubleClick(object sender, MouseEventArgs e)
+		{
+			if (openSelectedChannelToolStripMenuItem.Enabled)
+				openSelectedChannelToolStripMenuItem_Click(sender, e);
+		}
+
+		/// <summary>
+		/// The status bar shows what belongs to the open tab: the device hints on the devices tab,
+		/// the service state on the network server tab.
+		/// </summary>
+		private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			bool devices = tabControl1.SelectedTab == devicesTab;
+			int cnt = 0;
+			firmwareUpgradeCount(ref cnt, attachedPhidgets);
+
+			toolStripStatusLbl.Visible = devices;
+			productHelpDropDown.Visible = devices;
+			firmwareUpgradeAvailableLabel.Visible = devices && cnt != 0;
+			toolStripServiceStatus.Visible = tabControl1.SelectedTab == networkserviceTab;
+		}
+
+		private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
+		{
+			exitToolStripMenuItem_Click(sender, e);
+		}
+
+		private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			optionsPane.ShowDialog(this);
+			// Mono leaves this window disabled after a dialog that hides itself instead of closing.
+			Enabled = true;
+		}
+
+		/// <summary>
+		/// Opens a page of the maker's site, given relative to its base address, in the browser.
+		/// </summary>
+		void openWebPage(string relativeUrl)
+		{
+			try
+			{
+				Program.Open(new Uri(new Uri(Properties.Settings.Default.downloadsBaseUrl), relativeUrl).ToString());
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, "Could not open the web page: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
+		}
+
+		private void phidgetWebsiteToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			openWebPage("");
+		}
+
+		private void phidgetForumsToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			openWebPage("phorum/");
+		}
+
+		private void phidgetSupportToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			openWebPage("docs/");
+		}
+
+		private void phidgetContactsToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			openWebPage("contact");
+		}
+
+		void productPageLink_Click(object sender, EventArgs e)
+		{
+			openWebPage((string)((ToolStripMenuItem)sender).Tag);
+		}
+
+		private void aboutPhidgetControlPanelToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			using (AboutBox about = new AboutBox())
+				about.ShowDialog(this);
+		}
+
+		private void getAdminRighstButton_Click(object sender, EventArgs e)
+		{
+			elevateToAdmin(startupState.ChangeParams);
 		}
 	}
 }

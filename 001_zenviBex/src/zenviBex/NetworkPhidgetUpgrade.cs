@@ -93,7 +93,7 @@ namespace zenviBex
         private void openBtn_Click(object sender, EventArgs e)
         {
             // Shell-launches the URL, so the device page opens in the default browser.
-            System.Diagnostics.Process.Start("http://" + sbc.addr + "/index.html");
+            Program.Open("http://" + sbc.addr + "/index.html");
         }
 
         private void okBtn_Click(object sender, EventArgs e)

@@ -149,7 +149,7 @@ namespace zenviBex
                         if (key.GetValue("ZenviBex") == null)
                         {
                             string currentPath = Assembly.GetExecutingAssembly().Location;
-                            key.SetValue("zenviBex", "\"" + currentPath + "\" " + 4, RegistryValueKind.String);
+                            key.SetValue("ZenviBex", "\"" + currentPath + "\" " + 4, RegistryValueKind.String);
                         }
                     }
                     else

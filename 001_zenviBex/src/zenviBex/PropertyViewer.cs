@@ -31,7 +31,7 @@ namespace zenviBex
             this.Text = phid.ToString();
             // The tab stop puts values in a column 175 px from the left at 96 DPI, scaled to the
             // monitor. At 144 DPI it is 262 px after truncation.
-            this.propsTxtBox.SelectionTabs = new int[] { (int)(175 * DeviceDpi / 96f) };
+            this.propsTxtBox.SelectionTabs = new int[] { (int)(175 * DpiHelper.DeviceDpi(this) / 96f) };
         }
 
         private void PropertyViewer_Load(object sender, EventArgs e)

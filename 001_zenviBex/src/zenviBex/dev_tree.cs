@@ -591,4 +591,182 @@ namespace zenviBex
             }
         }
     }
+
+    /// <summary>
+    /// A row of the devices tree: the local computer or a remote server, a device, a hub port, a
+    /// VINT device or a channel. The columns read name, skucol, label, serialNumber, channel and
+    /// version by name.
+    /// </summary>
+    public class _Phidget_ListItem
+    {
+        public string name;
+        public int index;
+        public object version;
+        public DeviceID id;
+        public DeviceClass devClass;
+        public bool hubDevice;
+        public string skucol;
+        public string sku;
+        public string skuRev;
+        public string label;
+        public int? serialNumber;
+        public object channel;
+        public ChannelClass chClass;
+        public bool IsRemote;
+        // Empty rather than null, because the subclasses hash them whether remote or not.
+        public string serverName = "";
+        public string serverUniqueName = "";
+        public string peerName = "";
+        public object serverVersion;
+        public object DeviceVINTID;
+        public bool firmwareUpgradeAvailable;
+        public bool firmwareDowngradeAvailable;
+        public bool supportsSetSpeedVINT;
+        public bool deviceInFirmwareUpgradeMode;
+        public bool auth;
+        public _Phidget_ListItem parent;
+        public List<_Phidget_ListItem> children = new List<_Phidget_ListItem>();
+
+        /// <summary>
+        /// The item for a Phidget the manager reports: a channel, a VINT device or another device.
+        /// </summary>
+        public static _Phidget_ListItem create(Phidget phid)
+        {
+            if (phid.IsChannel)
+                return new _Channel(phid);
+            if (phid.DeviceClass == DeviceClass.VINT)
+                return new _VINTDevice(phid);
+            return new _Phidget(phid);
+        }
+
+        public void addChild(_Phidget_ListItem child)
+        {
+            child.parent = this;
+            children.Add(child);
+        }
+
+        public void removeChild(_Phidget_ListItem child)
+        {
+            children.Remove(child);
+        }
+
+        public bool canExpand
+        {
+            get { return children.Count > 0; }
+        }
+
+        /// <summary>
+        /// A copy, so the tree can walk it while attach events change the children.
+        /// </summary>
+        public System.Collections.IEnumerable childrenForTreeView
+        {
+            get { return children.ToList(); }
+        }
+
+        /// <summary>
+        /// The local computer opens, and remote servers when the Expand Servers option is on. Hubs
+        /// open to show their ports and ports to show the device plugged into them; devices keep
+        /// their channels folded.
+        /// </summary>
+        public bool shouldExpandByDefault()
+        {
+            if (this is _Computer)
+                return !IsRemote || Properties.Settings.Default.expandServers;
+            return this is _Port || children.Any(c => c is _Port);
+        }
+
+        /// <summary>
+        /// The name a firmware file for this device starts with (non-VINT devices).
+        /// </summary>
+        public string DeviceFirmwareUpgradeString
+        {
+            get { return sku; }
+        }
+    }
+
+    /// <summary>
+    /// Tree item for a device that is not a VINT device, such as a USB device, a hub or a
+    /// dictionary. Its identity is the device ID, serial number and, for remote devices, the
+    /// three server names.
+    /// </summary>
+    public class _Phidget : _Phidget_ListItem, IEquatable<Phidget>
+    {
+        public Phidget device;
+
+        public _Phidget(Phidget device)
+        {
+            this.device = device;
+            name = device.DeviceName;
+            version = device.DeviceVersion;
+            id = device.DeviceID;
+            devClass = device.DeviceClass;
+            serialNumber = device.DeviceSerialNumber;
+            skucol = device.DeviceSKU;
+            sku = device.DeviceSKU;
+            skuRev = device.DeviceSKU_Revision;
+            label = device.DeviceLabel;
+            IsRemote = device.IsRemote;
+            if (this.IsRemote)
+            {
+                serverName = device.ServerName;
+                serverUniqueName = device.ServerUniqueName;
+                peerName = device.ServerPeerName;
+                serverVersion = device.GetServerVersion();
+            }
+            firmwareUpgradeAvailable = FirmwareUpgradeController.firmwareUpgradeAvailable(device);
+            firmwareDowngradeAvailable = FirmwareUpgradeController.firmwareDowngradeAvailable(device);
+
+            if (id == DeviceID.PN_FIRMWARE_UPGRADE_USB || id == DeviceID.PN_FIRMWARE_UPGRADE_STM32F3 || id == DeviceID.PN_FIRMWARE_UPGRADE_STM32G0 || id == DeviceID.PN_FIRMWARE_UPGRADE_STM32F0)
+            {
+                this.deviceInFirmwareUpgradeMode = true;
+            }
+        }
+
+        public bool Equals(Phidget item)
+        {
+            if (item.IsChannel)
+                return false;
+            if (item.DeviceClass == DeviceClass.VINT)
+                return false;
+            if (item.DeviceID == id && item.DeviceSerialNumber == serialNumber && item.IsRemote == IsRemote)
+            {
+                if (item.IsRemote ? item.ServerName == serverName : true)
+                if (item.IsRemote ? item.ServerUniqueName == serverUniqueName : true)
+                if (item.IsRemote ? item.ServerPeerName == peerName : true)
+                        return true;
+            }
+            return false;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj.GetType() == typeof(Phidget))
+            {
+                return Equals((Phidget)obj);
+            }
+            else if (obj.GetType() == typeof(_Phidget))
+            {
+                _Phidget ob = obj as _Phidget;
+                if (ob.id == id && ob.serialNumber == serialNumber && ob.serverName == serverName && ob.serverUniqueName == serverUniqueName && ob.peerName == peerName && ob.IsRemote == IsRemote)
+                    return true;
+            }
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                var hash = 17;
+                hash = hash * 31 + id.GetHashCode();
+                hash = hash * 31 + serialNumber.GetHashCode();
+                hash = hash * 31 + serverName.GetHashCode();
+                hash = hash * 31 + serverUniqueName.GetHashCode();
+                hash = hash * 31 + peerName.GetHashCode();
+                hash = hash * 31 + IsRemote.GetHashCode();
+                hash = hash * 31 + "_Phidget".GetHashCode();
+                return hash;
+            }
+        }
+    }
 }
