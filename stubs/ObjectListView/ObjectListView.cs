@@ -295,6 +295,17 @@ namespace BrightIdeasSoftware
 
         internal int Indent { get { return SmallImageList != null ? SmallImageList.ImageSize.Width : 16; } }
 
+        /// <summary>
+        /// Mono leaves the header's window unmapped when the list first shows inside a window that
+        /// started hidden (the panel started in the tray): showing it again maps it.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && headerControl != null && IsHandleCreated)
+                BeginInvoke((Action)(() => { headerControl.Visible = false; headerControl.Visible = true; }));
+        }
+
         protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
         {
             OLVColumn column = e.Header as OLVColumn;
