@@ -104,6 +104,8 @@ namespace Phidget22
                 File.AppendAllText(path, "");
                 file = path;
                 level = logLevel;
+                // A log (re)started at a level starts every source at that level.
+                sources.Clear();
             }
             WriteLine(LogLevel.Info, "phidget22", "Logging enabled at level " + logLevel + ", library " + Phidget.LibraryVersion);
         }
