@@ -290,7 +290,12 @@ namespace ZenviBex.Tests
                 {
                     try
                     {
-                        Assert.True(PanelHarness.Pump(30000, () => sc.Status == ServiceControllerStatus.Running && !Equals(pid, Registry.LocalMachine.OpenSubKey(serviceKey).GetValue("ProcessId"))));
+                        // The panel rewrites the service's registry values while this process reads them.
+                        Assert.True(PanelHarness.Pump(30000, () =>
+                        {
+                            try { return sc.Status == ServiceControllerStatus.Running && !Equals(pid, Registry.LocalMachine.OpenSubKey(serviceKey).GetValue("ProcessId")); }
+                            catch (InvalidOperationException) { return false; }
+                        }));
                     }
                     finally
                     {
