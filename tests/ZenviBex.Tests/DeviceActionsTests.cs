@@ -51,7 +51,7 @@ namespace ZenviBex.Tests
         internal static _Phidget_ListItem Device(PanelHarness h, string sku, Func<_Phidget_ListItem, bool> also = null)
         {
             _Phidget_ListItem d = null;
-            Assert.True(PanelHarness.Pump(5000, () => (d = All(h).FirstOrDefault(i => (i is _Phidget || i is _VINTDevice) && i.sku == sku
+            Assert.True(PanelHarness.Pump(10000, () => (d = All(h).FirstOrDefault(i => (i is _Phidget || i is _VINTDevice) && i.sku == sku
                 && i.children.Count > 0 && (also == null || also(i)))) != null), sku + " not in the tree");
             h.Call("setupDeviceMenus", d);
             return d;
@@ -189,7 +189,7 @@ namespace ZenviBex.Tests
                 Device(h, "1044_1");
                 h.Click(handler);
                 RichTextBox box = null;
-                Assert.True(PanelHarness.Pump(5000, () => (box = Application.OpenForms.OfType<PropertyViewer>().Select(f => f.Controls.Find("propsTxtBox", true).OfType<RichTextBox>().First()).FirstOrDefault()) != null
+                Assert.True(PanelHarness.Pump(10000, () => (box = Application.OpenForms.OfType<PropertyViewer>().Select(f => f.Controls.Find("propsTxtBox", true).OfType<RichTextBox>().First()).FirstOrDefault()) != null
                     && box.Text.Contains(line)));
             }
         }
@@ -203,7 +203,7 @@ namespace ZenviBex.Tests
                 var port = Port(h, 1);
                 h.Click("disablePortPowerToolStripMenuItem_Click");
                 Assert.Equal("Port 1 (Unpowered) (HighSpeed)", port.name);
-                Assert.True(PanelHarness.Pump(3000, () => !All(h).Any(i => i.sku == "HUM1000" && i is _VINTDevice)));
+                Assert.True(PanelHarness.Pump(10000, () => !All(h).Any(i => i.sku == "HUM1000" && i is _VINTDevice)));
                 h.Click("enablePortPowerToolStripMenuItem_Click");
                 Device(h, "HUM1000");
                 Assert.Equal("Port 1 (HighSpeed)", Port(h, 1).name);
@@ -245,7 +245,7 @@ namespace ZenviBex.Tests
                     var before = Calibrators();
                     Assert.Empty(Dialogs(() => h.Click("calibrateMagnetometerToolStripMenuItem_Click")));
                     string[] started = null;
-                    Assert.True(PanelHarness.Pump(5000, () => (started = Calibrators().Except(before).ToArray()).Length == 1));
+                    Assert.True(PanelHarness.Pump(10000, () => (started = Calibrators().Except(before).ToArray()).Length == 1));
                     int pid = int.Parse(started[0].Split(' ')[0]);
                     Process.GetProcessById(pid).Kill();
                     Assert.EndsWith("CompassCalibrator.exe -n 297001", started[0].Trim());

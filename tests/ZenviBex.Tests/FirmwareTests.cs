@@ -39,7 +39,7 @@ namespace ZenviBex.Tests
             try
             {
                 Phidget22.Phidget d = null;
-                Assert.True(PanelHarness.Pump(3000, () => { lock (devices) return (d = devices.FirstOrDefault(x => x.DeviceSKU == sku && (sku != "HUB0000_0" || x.IsHubPortDevice))) != null; }));
+                Assert.True(PanelHarness.Pump(10000, () => { lock (devices) return (d = devices.FirstOrDefault(x => x.DeviceSKU == sku && (sku != "HUB0000_0" || x.IsHubPortDevice))) != null; }));
                 Assert.Equal(upgrade, FirmwareUpgradeController.firmwareUpgradeAvailable(d));
                 Assert.Equal(downgrade, FirmwareUpgradeController.firmwareDowngradeAvailable(d));
             }

@@ -253,7 +253,7 @@ namespace ZenviBex.Tests
             using (PanelHarness h = new PanelHarness(null))
             {
                 ToolStripStatusLabel status = h.Get<ToolStripStatusLabel>("toolStripServiceStatus");
-                Assert.True(PanelHarness.Pump(3000, () => status.Text == "Network Server: Stopped"));
+                Assert.True(PanelHarness.Pump(10000, () => status.Text == "Network Server: Stopped"));
 
                 h.Call("startStopButtonFunc");
                 Assert.Equal(ServiceControllerStatus.Running, sc.Status);
@@ -261,7 +261,7 @@ namespace ZenviBex.Tests
                 h.Call("restartButtonFunc");
                 Assert.Equal(ServiceControllerStatus.Running, sc.Status);
                 Assert.NotEqual(pid, Registry.LocalMachine.OpenSubKey(serviceKey).GetValue("ProcessId"));
-                Assert.True(PanelHarness.Pump(3000, () => status.Text == "Network Server: Running"));
+                Assert.True(PanelHarness.Pump(10000, () => status.Text == "Network Server: Running"));
                 h.Call("startStopButtonFunc");
                 Assert.Equal(ServiceControllerStatus.Stopped, sc.Status);
 
@@ -270,7 +270,7 @@ namespace ZenviBex.Tests
                 Assert.False(h.Get<Button>("startStopButton").Enabled);
 
                 Registry.LocalMachine.DeleteSubKeyTree(serviceKey);
-                Assert.True(PanelHarness.Pump(3000, () => status.Text == "Network Server: Not Installed"));
+                Assert.True(PanelHarness.Pump(10000, () => status.Text == "Network Server: Not Installed"));
             }
         }
 

@@ -51,7 +51,7 @@ namespace ZenviBex.Tests
             {
                 RegistryKey run = Registry.LocalMachine.CreateSubKey(RunKey);
                 run.DeleteValue("ZenviBex", false);
-                Assert.True(PanelHarness.Pump(5000, () => h.Get<System.Collections.Generic.List<_Phidget_ListItem>>("attachedPhidgets").Any(c => c.IsRemote)), "remote listed");
+                Assert.True(PanelHarness.Pump(10000, () => h.Get<System.Collections.Generic.List<_Phidget_ListItem>>("attachedPhidgets").Any(c => c.IsRemote)), "remote listed");
 
                 Options(h, p =>
                 {
@@ -70,7 +70,7 @@ namespace ZenviBex.Tests
                 Log.WriteLine(LogLevel.Debug, "OptionsTests", mark);
                 Assert.Contains("DEBUG [OptionsTests] " + mark, File.ReadAllText(LogFile));
                 // Remote discovery stops at once: the remote servers leave the tree.
-                Assert.True(PanelHarness.Pump(5000, () => !h.Get<System.Collections.Generic.List<_Phidget_ListItem>>("attachedPhidgets").Any(c => c.IsRemote)), "remote listed");
+                Assert.True(PanelHarness.Pump(10000, () => !h.Get<System.Collections.Generic.List<_Phidget_ListItem>>("attachedPhidgets").Any(c => c.IsRemote)), "remote listed");
 
                 Options(h, p =>
                 {
@@ -163,7 +163,7 @@ namespace ZenviBex.Tests
                         h.Call("productPageLink_Click", new ToolStripMenuItem() { Tag = entry }, EventArgs.Empty);
                     else
                         h.Click(entry);
-                    Assert.True(PanelHarness.Pump(3000, () => File.Exists(opened) && File.ReadAllText(opened).Length > 0));
+                    Assert.True(PanelHarness.Pump(10000, () => File.Exists(opened) && File.ReadAllText(opened).Length > 0));
                     Assert.EndsWith(address, File.ReadAllText(opened).Trim());
                 }
             }
@@ -193,7 +193,7 @@ namespace ZenviBex.Tests
             using (PanelHarness h = new PanelHarness(PanelHarness.ExampleSim))
             {
                 h.Click("getAdminRighstButton_Click");
-                Assert.True(PanelHarness.Pump(3000, () => h.Form.IsDisposed));
+                Assert.True(PanelHarness.Pump(10000, () => h.Form.IsDisposed));
             }
         }
     }

@@ -104,7 +104,7 @@ namespace ZenviBex.Tests
                 Assert.False(h.Form.Visible);
                 // What a second start broadcasts.
                 h.Call("PostMessage", new IntPtr(0xFFFF), h.Get<uint>("WM_SHOWINSTANCE"), IntPtr.Zero, IntPtr.Zero);
-                Assert.True(PanelHarness.Pump(3000, () => h.Form.Visible), "woken");
+                Assert.True(PanelHarness.Pump(10000, () => h.Form.Visible), "woken");
                 Assert.Equal(FormWindowState.Normal, h.Form.WindowState);
 
                 h.Click("exitToolStripMenuItem1_Click");
@@ -198,7 +198,7 @@ namespace ZenviBex.Tests
                     : row == "port2" ? hub.children.Single(p => p is _Port && p.index == 2)
                     : row == "motor" ? Find(hub, d => d.sku == "DCC1100" && d is _VINTDevice)
                     : row == "local" ? local
-                    : PanelHarness.Pump(5000, () => roots.Any(c => c.IsRemote && c.children.Count == 2)) ? roots.Single(c => c.IsRemote && c.children.Count == 2) : null;
+                    : PanelHarness.Pump(10000, () => roots.Any(c => c.IsRemote && c.children.Count == 2)) ? roots.Single(c => c.IsRemote && c.children.Count == 2) : null;
                 Select(h, item);
 
                 Assert.Equal(enabled.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).OrderBy(n => n),

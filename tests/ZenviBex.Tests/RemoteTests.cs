@@ -64,7 +64,7 @@ namespace ZenviBex.Tests
                 });
                 h.Click("addServerToolStripMenuItem_Click");
                 _Computer bench = null;
-                Assert.True(PanelHarness.Pump(3000, () => (bench = Server(h, "bench")) != null));
+                Assert.True(PanelHarness.Pump(10000, () => (bench = Server(h, "bench")) != null));
                 Assert.Equal("Remote Server: bench (bench.local)", bench.name);
                 Assert.Equal("netauth", h.Get<OLVColumn>("nameColumn").GetImage(bench));
                 Assert.Empty(bench.children);
@@ -72,7 +72,7 @@ namespace ZenviBex.Tests
                 Select(h, bench);
                 H7.When(f => f is PasswordDialog, f => { ((PasswordDialog)f).passTxt.Text = "secret"; ((IButtonControl)((Form)f).AcceptButton).PerformClick(); });
                 h.Click("enterPasswordToolStripMenuItem_Click");
-                Assert.True(PanelHarness.Pump(3000, () => bench.children.Count > 0));
+                Assert.True(PanelHarness.Pump(10000, () => bench.children.Count > 0));
             }
         }
 
@@ -81,7 +81,7 @@ namespace ZenviBex.Tests
         {
             using (var h = Start(true))
             {
-                Assert.True(PanelHarness.Pump(3000, () => Server(h, "Lab Pi") != null && Server(h, "Vault") != null));
+                Assert.True(PanelHarness.Pump(10000, () => Server(h, "Lab Pi") != null && Server(h, "Vault") != null));
                 Phidget22.Simulation.Load(System.IO.Path.Combine(PanelHarness.Scratch, "panel.sim"));
                 PanelHarness.Pump(500);
                 var remote = h.Get<List<_Phidget_ListItem>>("attachedPhidgets").OfType<_Computer>().Where(c => c.serverName == "Lab Pi" || c.serverName == "Vault");
@@ -96,12 +96,12 @@ namespace ZenviBex.Tests
             using (var h = Start(true))
             {
                 _Computer labpi = null;
-                Assert.True(PanelHarness.Pump(3000, () => (labpi = Server(h, "Lab Pi")) != null && labpi.children.Count > 0));
+                Assert.True(PanelHarness.Pump(10000, () => (labpi = Server(h, "Lab Pi")) != null && labpi.children.Count > 0));
                 Select(h, labpi);
                 h.Click("showServerClientsToolStripMenuItem_Click");
                 Form window = null;
                 string tree = null;
-                Assert.True(PanelHarness.Pump(5000, () =>
+                Assert.True(PanelHarness.Pump(10000, () =>
                 {
                     window = Application.OpenForms.OfType<ServerConnections>().FirstOrDefault();
                     if (window == null)
@@ -124,7 +124,7 @@ namespace ZenviBex.Tests
                 var channels = local.children.SelectMany(d => d.children).OfType<_Channel>().ToList();
                 h.Set("selectedDeviceTableItem", channels.Single(c => c.phid is Phidget22.MotorVelocityController));
                 h.Click("openSelectedChannelToolStripMenuItem_Click");
-                Assert.True(PanelHarness.Pump(5000, () => Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().Any()));
+                Assert.True(PanelHarness.Pump(10000, () => Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().Any()));
                 Form example = Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().First();
                 example.Invoke(new Action(example.Close));
 

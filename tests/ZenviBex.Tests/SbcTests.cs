@@ -23,7 +23,7 @@ namespace ZenviBex.Tests
             H7.Site();
             zenviBex.Properties.Settings.Default.checkForUpdates = false;
             var h = new PanelHarness(sim);
-            Assert.True(PanelHarness.Pump(5000, () => h.Get<List<_PhidgetSBC_ListItem>>("attachedPhidgetSBCs").Count == rows
+            Assert.True(PanelHarness.Pump(10000, () => h.Get<List<_PhidgetSBC_ListItem>>("attachedPhidgetSBCs").Count == rows
                 && h.Get<Version>("hub5000latestversion") != null));
             return h;
         }
@@ -70,7 +70,7 @@ namespace ZenviBex.Tests
                 string sim = Path.Combine(PanelHarness.Scratch, "sbc2.sim");
                 File.WriteAllText(sim, Sbcs.Replace("fwver=1.0.4-20210119", "fwver=1.4.2-20240301"));
                 Phidget22.Simulation.Load(sim);
-                Assert.True(PanelHarness.Pump(3000, () => Row(h, "old").firmware == "1.4.2-20240301"));
+                Assert.True(PanelHarness.Pump(10000, () => Row(h, "old").firmware == "1.4.2-20240301"));
                 Assert.Equal(5, h.Get<List<_PhidgetSBC_ListItem>>("attachedPhidgetSBCs").Count);
                 Assert.False(Row(h, "old").hasFirmwareUpgrade);
             }

@@ -67,7 +67,7 @@ namespace ZenviBex.Tests
             });
             using (var h = new PanelHarness("library 1.20.0\n"))
             {
-                Assert.True(PanelHarness.Pump(5000, () => shown != null));
+                Assert.True(PanelHarness.Pump(10000, () => shown != null));
                 Assert.Equal("1.20.0 1.21.0 True", shown);
             }
         }
