@@ -10,7 +10,8 @@ using MotorVelocityController_Example;
 using Phidget22;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// One at a time on one thread: Mono's WinForms posts every BeginInvoke to the thread that first used it.
+[assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 
 namespace MotorVelocityController_Example.Tests
 {

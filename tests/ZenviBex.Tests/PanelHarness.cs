@@ -7,8 +7,9 @@ using System.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
 using zenviBex;
 
-// Every test shares the one WinForms message loop of the test thread, so they run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+// Every test shares one WinForms message loop, so they run one at a time on one thread: Mono's
+// WinForms posts every BeginInvoke to the thread that first used it.
+[assembly: Xunit.CollectionBehavior(Xunit.CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 
 namespace ZenviBex.Tests
 {
@@ -48,6 +49,10 @@ namespace ZenviBex.Tests
                     path = Path.Combine(Scratch, "panel.sim");
                     File.WriteAllText(path, simulation);
                 }
+                // An empty world first: servers an earlier test added by hand stay added across a load.
+                string empty = Path.Combine(Scratch, "empty.sim");
+                File.WriteAllText(empty, "");
+                Phidget22.Simulation.Load(empty);
                 Phidget22.Simulation.Load(path);
             }
 

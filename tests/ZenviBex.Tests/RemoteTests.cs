@@ -56,7 +56,7 @@ namespace ZenviBex.Tests
                     d.addressTxt.Text = "localhost";
                     d.portTxt.Text = "56x3";
                     d.passTxt.Text = "wrong";
-                    H7.When(m => m != d && !(m is Form1), m => { refusal = m.Text; m.Close(); });
+                    H7.When(m => m.GetType().Name == "MessageBoxForm", m => { refusal = m.Text; m.Close(); });
                     ((IButtonControl)d.AcceptButton).PerformClick();
                     Assert.NotNull(refusal);
                     d.portTxt.Text = "5663";
@@ -107,7 +107,7 @@ namespace ZenviBex.Tests
                     if (window == null)
                         return false;
                     tree = (string)window.Invoke(new Func<string>(() => string.Join("|", window.Controls.OfType<TreeView>().Single().Nodes
-                        .Cast<TreeNode>().Select(n => n.Text.Split(' ')[1] + ">" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text.Split('(')[0].Trim()))))));
+                        .Cast<TreeNode>().Where(n => n.Text != "").Select(n => n.Text.Split(' ')[1] + ">" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text.Split('(')[0].Trim()))))));
                     return tree.Contains(">Monitoring and Control");
                 }));
                 Assert.StartsWith("(127.0.0.1:", tree);
@@ -129,7 +129,8 @@ namespace ZenviBex.Tests
                 example.Invoke(new Action(example.Close));
 
                 string said = null;
-                H7.When(f => !(f is Form1), f => { said = f.Text; f.Close(); });
+                // Only the message box: a closed example window may still count as open and visible for a moment.
+                H7.When(f => f.GetType().Name == "MessageBoxForm", f => { said = f.Text; f.Close(); });
                 h.Set("selectedDeviceTableItem", channels.Single(c => c.chClass == Phidget22.ChannelClass.DigitalInput));
                 h.Click("openSelectedChannelToolStripMenuItem_Click");
                 Assert.Equal("Open Channel", said);
