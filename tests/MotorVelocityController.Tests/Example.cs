@@ -11,6 +11,7 @@ using Phidget22;
 using Xunit;
 
 // One at a time on one thread: Mono's WinForms posts every BeginInvoke to the thread that first used it.
+// (xunit.runner.json's aggressive algorithm keeps the tests on that thread instead of pool threads.)
 [assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 
 namespace MotorVelocityController_Example.Tests

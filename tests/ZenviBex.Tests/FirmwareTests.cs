@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using zenviBex;
@@ -33,6 +34,8 @@ namespace ZenviBex.Tests
                 "    port 2\n        device LUX1000 vintid=22 version=100 id=PN_TMP1000\n            channel TemperatureSensor\n" +
                 "    port 3 mode=DigitalInput\n"));
             var devices = new List<Phidget22.Phidget>();
+            // The manager is made on the UI thread, as the panel makes it, so its events come through Pump.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var man = new Phidget22.ZenviBex();
             man.Attach += (s, e) => { lock (devices) devices.Add(e.Channel.Parent); };
             man.Open();
