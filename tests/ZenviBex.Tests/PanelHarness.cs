@@ -169,6 +169,9 @@ namespace ZenviBex.Tests
 
         public void Dispose()
         {
+            // Example windows run on threads of their own, and Mono runs every message filter (this
+            // window's too) on any thread: the next test starts once the closed ones have ended.
+            Pump(10000, () => Program.exampleThreads == 0);
             Application.RemoveMessageFilter(Form);
             // File > Exit: the window closes for good and the manager is closed.
             Set("exit", true);
