@@ -10,7 +10,7 @@ using MotorVelocityController_Example;
 using Phidget22;
 using Xunit;
 
-// One at a time on one thread: Mono's WinForms posts every BeginInvoke to the thread that first used it.
+// One at a time on one thread: Mono's WindowsFormsSynchronizationContext posts to the thread that first used it.
 // (xunit.runner.json's aggressive algorithm keeps the tests on that thread instead of pool threads.)
 [assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 

@@ -8,7 +8,7 @@ using Timer = System.Windows.Forms.Timer;
 using zenviBex;
 
 // Every test shares one WinForms message loop, so they run one at a time on one thread: Mono's
-// WinForms posts every BeginInvoke to the thread that first used it. (xunit.runner.json's aggressive
+// WindowsFormsSynchronizationContext posts to the thread that first used it. (xunit.runner.json's aggressive
 // algorithm keeps the tests on that thread instead of pool threads.)
 [assembly: Xunit.CollectionBehavior(Xunit.CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 
