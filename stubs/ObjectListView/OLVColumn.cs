@@ -59,14 +59,9 @@ namespace BrightIdeasSoftware
 
     public class CellRightClickEventArgs : EventArgs
     {
+        /// <summary>null when the click was below the last row.</summary>
         public object Model { get; internal set; }
-        public OLVColumn Column { get; internal set; }
-        /// <summary>-1 when the click was below the last row.</summary>
-        public int RowIndex { get; internal set; }
-        public int ColumnIndex { get; internal set; }
-        /// <summary>Where the click was, in the list's client coordinates.</summary>
-        public System.Drawing.Point Location { get; internal set; }
-        /// <summary>A menu set here by a handler is shown at Location.</summary>
+        /// <summary>A menu set here by a handler is shown where the click was.</summary>
         public ContextMenuStrip MenuStrip { get; set; }
     }
 
@@ -80,7 +75,6 @@ namespace BrightIdeasSoftware
 
     public class FormatCellEventArgs : EventArgs
     {
-        public object Model { get; internal set; }
         public OLVColumn Column { get; internal set; }
         /// <summary>The cell: its Font, ForeColor and BackColor are used to draw it.</summary>
         public ListViewItem.ListViewSubItem SubItem { get; internal set; }

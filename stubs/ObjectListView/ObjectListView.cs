@@ -285,7 +285,7 @@ namespace BrightIdeasSoftware
                 if (i == 0)
                     item.Text = text;
                 if (UseCellFormatEvents && FormatCell != null && column != null)
-                    FormatCell(this, new FormatCellEventArgs { Model = row.Model, Column = column, SubItem = cell });
+                    FormatCell(this, new FormatCellEventArgs { Column = column, SubItem = cell });
             }
         }
         #endregion
@@ -330,6 +330,8 @@ namespace BrightIdeasSoftware
                 e.DrawDefault = true;
                 return;
             }
+            // As in the real control, a row shows its model's aspects as they are when it is drawn.
+            e.SubItem.Text = column.GetStringValue(row.Model);
             Rectangle r = e.Bounds;
             if (e.ColumnIndex == 0)
                 r.Width = column.Width;
@@ -465,14 +467,7 @@ namespace BrightIdeasSoftware
             ListViewItem item = CellAt(e.Location, out col);
             if (item != null && !item.Selected)
                 item.Selected = true;
-            CellRightClickEventArgs args = new CellRightClickEventArgs
-            {
-                Model = item != null ? ((Row)item.Tag).Model : null,
-                Column = GetColumn(col),
-                RowIndex = item != null ? item.Index : -1,
-                ColumnIndex = col,
-                Location = e.Location,
-            };
+            CellRightClickEventArgs args = new CellRightClickEventArgs { Model = item != null ? ((Row)item.Tag).Model : null };
             if (CellRightClick != null)
                 CellRightClick(this, args);
             if (args.MenuStrip != null)

@@ -164,12 +164,6 @@ namespace Phidget22
             set { mRemote = value; }
         }
 
-        public bool IsLocal
-        {
-            get { return !IsRemote; }
-            set { mRemote = !value; }
-        }
-
         public string ServerName
         {
             get { return dev == null && mServer != null ? mServer : Srv.SrvName; }

@@ -53,15 +53,6 @@ namespace System.ServiceProcess
             }
         }
 
-        public string DisplayName
-        {
-            get
-            {
-                using (RegistryKey key = open(false))
-                    return key.GetValue("DisplayName", ServiceName) as string;
-            }
-        }
-
         public ServiceControllerStatus Status
         {
             get

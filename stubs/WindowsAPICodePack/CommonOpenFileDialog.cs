@@ -1,5 +1,5 @@
 // Stand-in for the Windows API Code Pack's CommonOpenFileDialog: hands on to WinForms'
-// FolderBrowserDialog (IsFolderPicker) or OpenFileDialog.
+// FolderBrowserDialog (its one caller picks a folder).
 using System.IO;
 using System.Windows.Forms;
 
@@ -17,28 +17,15 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         {
             // Paths may come with Windows separators.
             string dir = InitialDirectory == null ? null : InitialDirectory.Replace('\\', Path.DirectorySeparatorChar);
-            if (IsFolderPicker)
+            using (FolderBrowserDialog d = new FolderBrowserDialog())
             {
-                using (FolderBrowserDialog d = new FolderBrowserDialog())
-                {
-                    if (Directory.Exists(dir))
-                        d.SelectedPath = Path.GetFullPath(dir);
-                    return Result(d.ShowDialog(), d.SelectedPath);
-                }
+                if (Directory.Exists(dir))
+                    d.SelectedPath = Path.GetFullPath(dir);
+                if (d.ShowDialog() != DialogResult.OK)
+                    return CommonFileDialogResult.Cancel;
+                FileName = d.SelectedPath;
+                return CommonFileDialogResult.Ok;
             }
-            using (OpenFileDialog d = new OpenFileDialog())
-            {
-                d.InitialDirectory = dir;
-                return Result(d.ShowDialog(), d.FileName);
-            }
-        }
-
-        CommonFileDialogResult Result(DialogResult r, string name)
-        {
-            if (r != DialogResult.OK)
-                return CommonFileDialogResult.Cancel;
-            FileName = name;
-            return CommonFileDialogResult.Ok;
         }
     }
 }

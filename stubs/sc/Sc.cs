@@ -1,4 +1,4 @@
-// Stand-in for Windows' sc.exe (service control): create, config, description, start, stop and delete, working on
+// Stand-in for Windows' sc.exe (service control): create, config, description, start and delete, working on
 // the service keys HKLM\SYSTEM\CurrentControlSet\Services\<name> that the System.ServiceProcess stand-in reads.
 // Options are written as on Windows: "binpath= <path>", "DisplayName= <name>", "start= boot|system|auto|demand|disabled".
 // It prints Windows' messages and error codes; the exit code is 0 on success, else 1.
@@ -15,7 +15,7 @@ static class Sc
     {
         if (args.Length < 2)
         {
-            Console.WriteLine("USAGE:\n        sc <create|config|description|start|stop|delete> <service name> [option= value ...]");
+            Console.WriteLine("USAGE:\n        sc <create|config|description|start|delete> <service name> [option= value ...]");
             return 1;
         }
         string command = args[0].ToLowerInvariant(), name = args[1];
@@ -35,8 +35,8 @@ static class Sc
         {
             if (key == null)
                 return fail("OpenService", 1060);
-            // A service marked for deletion can still be stopped, and nothing else.
-            if (key.GetValue("DeleteFlag") != null && command != "stop")
+            // A service marked for deletion takes no more commands.
+            if (key.GetValue("DeleteFlag") != null)
                 return fail(command, 1072);
             switch (command)
             {
@@ -49,7 +49,6 @@ static class Sc
                     key.SetValue("DeleteFlag", 1, RegistryValueKind.DWord);
                     break;
                 case "start":
-                case "stop":
                     break;
                 default:
                     return fail(command, 87);
@@ -64,11 +63,8 @@ static class Sc
                 ServiceControllerStatus status = controller.Status;
                 return success("DeleteService");
             }
-            if (command == "start")
-                controller.Start();
-            else
-                controller.Stop();
-            Console.WriteLine("SERVICE_NAME: " + name + "\n        STATE              : " + (command == "start" ? "4  RUNNING" : "1  STOPPED"));
+            controller.Start();
+            Console.WriteLine("SERVICE_NAME: " + name + "\n        STATE              : 4  RUNNING");
         }
         catch (InvalidOperationException e)
         {

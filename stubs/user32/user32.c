@@ -157,11 +157,10 @@ int ChangeWindowMessageFilterEx(intptr_t hwnd, unsigned int msg, unsigned int ac
 }
 
 #define SM_CXSMICON 49
-#define SM_CYSMICON 50
 
 int GetSystemMetricsForDpi(int index, unsigned int dpi)
 {
-	if (index == SM_CXSMICON || index == SM_CYSMICON)
+	if (index == SM_CXSMICON)
 		return (int)(16 * dpi / 96);
 	return 0;
 }
@@ -193,14 +192,4 @@ unsigned int RegisterWindowMessageA(const char *name)
 unsigned int RegisterWindowMessage(const char *name)
 {
 	return RegisterWindowMessageA(name);
-}
-
-unsigned int RegisterWindowMessageW(const uint16_t *name)
-{
-	uint32_t h = 2166136261u;
-	if (!name || !*name)
-		return 0;
-	while (*name)
-		h = fnv(h, *name++);
-	return message_id(h);
 }

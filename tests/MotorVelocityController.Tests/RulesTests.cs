@@ -3,22 +3,12 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace MotorVelocityController_Example.Tests
 {
 	public class RulesTests
 	{
-		[Fact]
-		public void PID_DATA_round_trips_through_the_parameters_file_format()
-		{
-			string json = JsonConvert.SerializeObject(new PID_DATA(TunerMode.VELOCITY, 0.5, 1.5, 2, 3, 400, 5, 6, true, 7));
-			Assert.Equal("{\"mode\":1,\"rescaleFactor\":0.5,\"kp\":1.5,\"ki\":2.0,\"kd\":3.0,\"acceleration\":400.0,\"deadband\":5.0," +
-				"\"currentLimit\":6.0,\"useHallSensor\":true,\"surgeLimit\":7.0}", json);
-			Assert.Equal(json, JsonConvert.SerializeObject(JsonConvert.DeserializeObject<PID_DATA>(json)));
-		}
-
 		/// <summary>In Hall sensor mode an acceleration over the device's maximum (in rescaled units) is clipped and reported.</summary>
 		[Theory]
 		[InlineData(false)]

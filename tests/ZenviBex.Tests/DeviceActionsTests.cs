@@ -158,6 +158,11 @@ namespace ZenviBex.Tests
                     ((IButtonControl)f.AcceptButton).PerformClick();
                 });
                 Assert.Equal("bench", kit.label);
+                // The tree shows it as soon as the row is drawn again.
+                var table = h.Get<BrightIdeasSoftware.TreeListView>("devicesTable");
+                table.Refresh();
+                PanelHarness.Pump(100);
+                Assert.Equal("bench", table.Items.Cast<ListViewItem>().Single(i => i.Text == kit.name).SubItems[h.Get<BrightIdeasSoftware.OLVColumn>("labelColumn").Index].Text);
                 Device(h, "1024_0");
                 var refused = Dialogs(() => h.Click("setDeviceLabelToolStripMenuItem_Click"), onDialog: f => ((IButtonControl)f.AcceptButton).PerformClick());
                 Assert.StartsWith("Setting label unsupported", Assert.Single(refused));

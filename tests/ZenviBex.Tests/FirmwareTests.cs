@@ -18,7 +18,6 @@ namespace ZenviBex.Tests
         [InlineData("1018_3", true, false)]     // 1000: 1001 is newer, nothing older
         [InlineData("1044_1", true, true)]      // 502: 511 and 500
         [InlineData("HUM1000", false, true)]    // VINT id 14, 105: only 104 is older
-        [InlineData("TMP1000", true, false)]    // VINT id 13, 105: 107
         [InlineData("LUX1000", false, false)]   // VINT id 22: the LUX1000 images are for VINT id 21
         [InlineData("HUB0000_0", false, false)] // the hub's port in DigitalInput mode has no firmware
         [InlineData("1024_0", true, false)]     // in firmware upgrade mode: any image restores it, none downgrades

@@ -198,7 +198,9 @@ namespace ZenviBex.Tests
                 DataGridView grid = h.Get<DataGridView>("dictionariesTable");
                 DataGridViewRow back = grid.Rows.Cast<DataGridViewRow>().Single(r => serial.Equals(r.Cells[1].Value));
                 Assert.Equal("lab 1", back.Cells[0].Value);
-                h.Call("dictionariesTable_UserDeletingRow", grid, new DataGridViewRowCancelEventArgs(back));
+                // The Delete key on the selected row, as the grid receives it.
+                back.Selected = true;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
                 Assert.False(File.Exists(file));
             }
         }

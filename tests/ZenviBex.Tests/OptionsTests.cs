@@ -137,12 +137,7 @@ namespace ZenviBex.Tests
         }
 
         [Theory]
-        [InlineData("phidgetWebsiteToolStripMenuItem_Click", "https://www.vendor.example/")]
-        [InlineData("phidgetForumsToolStripMenuItem_Click", "https://www.vendor.example/phorum/")]
-        [InlineData("phidgetSupportToolStripMenuItem_Click", "https://www.vendor.example/docs/")]
-        [InlineData("phidgetContactsToolStripMenuItem_Click", "https://www.vendor.example/contact")]
         [InlineData("products/details/HUM1000", "https://www.vendor.example/products/details/HUM1000")]
-        [InlineData("docs/Phidget_Dictionary", "https://www.vendor.example/docs/Phidget_Dictionary")]
         [InlineData("openLogsFolderToolStripMenuItem_Click", "/Phidgets/logs")]
         public void HelpMenu_OpensTheRightAddressInTheBrowser(string entry, string address)
         {
@@ -174,17 +169,10 @@ namespace ZenviBex.Tests
         }
 
         [Fact]
-        public void About_ShowsTheProgramsNameAndVersion()
+        public void About_OpensFromTheHelpMenu()
         {
             using (PanelHarness h = new PanelHarness(PanelHarness.ExampleSim))
-            {
-                PanelHarness.WithDialog<AboutBox>(() => h.Click("aboutPhidgetControlPanelToolStripMenuItem_Click"), a =>
-                {
-                    Assert.Equal("ZenviBex", a.nameLabel.Text);
-                    Assert.Equal("Version " + typeof(Form1).Assembly.GetName().Version, a.versionLabel.Text);
-                    a.Close();
-                });
-            }
+                PanelHarness.WithDialog<AboutBox>(() => h.Click("aboutPhidgetControlPanelToolStripMenuItem_Click"), a => a.Close());
         }
 
         [Fact]

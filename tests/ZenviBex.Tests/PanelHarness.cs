@@ -132,11 +132,11 @@ namespace ZenviBex.Tests
 
         /// <summary>
         /// Opens a modal window with open() and, once a visible window of type W is up, hands it to
-        /// act (which must close it).
+        /// act (which must close it). Fails when no such window came up.
         /// </summary>
         public static void WithDialog<W>(Action open, Action<W> act) where W : System.Windows.Forms.Form
         {
-            Exception error = null;
+            Exception error = new Xunit.Sdk.XunitException("No " + typeof(W).Name + " opened");
             using (Timer timer = new Timer() { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
@@ -145,6 +145,7 @@ namespace ZenviBex.Tests
                     if (w == null)
                         return;
                     timer.Stop();
+                    error = null;
                     try
                     {
                         act(w);

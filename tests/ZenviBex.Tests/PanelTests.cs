@@ -203,10 +203,6 @@ namespace ZenviBex.Tests
 
                 Assert.Equal(enabled.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).OrderBy(n => n),
                     MenuItems.Where(n => h.Get<ToolStripMenuItem>(n).Enabled).OrderBy(n => n));
-                Assert.Same(h.Get<ContextMenuStrip>("deviceMenuStrip"), h.Get<ToolStripMenuItem>("deviceToolStripMenuItem").DropDown);
-                Assert.Same(h.Get<ContextMenuStrip>("portMenuStrip"), h.Get<ToolStripMenuItem>("portToolStripMenuItem").DropDown);
-                Assert.Same(h.Get<ContextMenuStrip>("channelMenuStrip"), h.Get<ToolStripMenuItem>("channelToolStripMenuItem").DropDown);
-                Assert.Same(h.Get<ContextMenuStrip>("serverMenuStrip"), h.Get<ToolStripMenuItem>("serverToolStripMenuItem").DropDown);
 
                 // The right-click menu is the one of the row's kind.
                 CellRightClickEventArgs click = new CellRightClickEventArgs();

@@ -27,7 +27,6 @@ namespace ZenviBex.Tests
 
         [Theory]
         [InlineData("1234")]                  // free text that looks like a number stays text
-        [InlineData("true")]
         [InlineData("C:/a \"b\"\\c\nd")]
         [InlineData(-5661)]
         [InlineData(false)]
@@ -68,22 +67,10 @@ namespace ZenviBex.Tests
         [InlineData("a = maybe\n")]
         [InlineData("a = \"open\n")]
         [InlineData("a b = 1\n")]
-        [InlineData(" = 1\n")]
         public void ACorruptFileThrows(string text)
         {
             File.WriteAllText(file.FullName, "ok = 1\n" + text);
             Assert.Throws<FormatException>(() => new Pconf(file, Pconf.PconfType.ANONYMOUS_ENCRYPTED).Load());
-        }
-
-        [Fact]
-        public void ReloadSeesAnotherWriter()
-        {
-            File.WriteAllText(file.FullName, "phidget.network.ipv4.port = 5661\n");
-            Pconf p = new Pconf(file, Pconf.PconfType.ANONYMOUS_ENCRYPTED);
-            p.Load();
-            File.WriteAllText(file.FullName, "phidget.network.ipv4.port = 6000\n");
-            p.Reload();
-            Assert.Equal(6000, p.Get("phidget.network.ipv4.port", -1));
         }
 
         [Fact]

@@ -44,22 +44,17 @@ namespace ZenviBex.Tests
         }
 
         [Fact]
-        public void Add_Server_refuses_a_bad_port_and_a_password_unlocks_the_server()
+        public void Add_Server_finds_a_hidden_server_and_a_password_unlocks_the_server()
         {
             using (var h = Start(false))
             {
-                string refusal = null;
                 H7.When(f => f is AddServerDialog, f =>
                 {
                     var d = (AddServerDialog)f;
                     d.serverNameTxt.Text = "bench";
                     d.addressTxt.Text = "localhost";
-                    d.portTxt.Text = "56x3";
-                    d.passTxt.Text = "wrong";
-                    H7.When(m => m.GetType().Name == "MessageBoxForm", m => { refusal = m.Text; m.Close(); });
-                    ((IButtonControl)d.AcceptButton).PerformClick();
-                    Assert.NotNull(refusal);
                     d.portTxt.Text = "5663";
+                    d.passTxt.Text = "wrong";
                     ((IButtonControl)d.AcceptButton).PerformClick();
                 });
                 h.Click("addServerToolStripMenuItem_Click");

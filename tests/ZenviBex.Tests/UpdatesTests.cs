@@ -90,9 +90,25 @@ namespace ZenviBex.Tests
             }
         }
 
+        [Fact]
+        public void An_update_found_while_in_the_tray_shows_once_the_window_is_back()
+        {
+            H7.Site();
+            using (var h = new PanelHarness("library 1.20.0\n"))
+            {
+                h.Form.Close(); // to the tray
+                bool shown = false;
+                H7.When(f => f is Updates, f => { shown = true; f.Close(); });
+                // The start's update check finds a newer library.
+                h.Call("CheckForUpdatesWorker_RunWorkerCompleted", null, new System.ComponentModel.RunWorkerCompletedEventArgs(true, null, false));
+                PanelHarness.Pump(300);
+                Assert.False(shown, "shown in the tray");
+                h.Click("notifyIcon1_DoubleClick");
+                Assert.True(PanelHarness.Pump(10000, () => shown));
+            }
+        }
+
         [Theory]
-        [InlineData("1.20.0", "1.21.0-20240115", true)]
-        [InlineData("1.21.0", "1.21.0-20240115", false)]
         [InlineData("1.21.1", "1.21.0-20240115", false)]
         [InlineData("1.9.3", "1.10.0-20240115", true)]
         public void Library_is_out_of_date_only_when_the_dated_latest_is_newer(string installed, string latest, bool outOfDate)

@@ -10,15 +10,12 @@ namespace zenviBex
     /// </summary>
     public class AboutBox : Form
     {
-        public Label nameLabel;
-        public Label versionLabel;
-
         public AboutBox()
         {
             Assembly program = typeof(AboutBox).Assembly;
             string name = ((AssemblyProductAttribute)Attribute.GetCustomAttribute(program, typeof(AssemblyProductAttribute))).Product;
-            nameLabel = new Label() { AutoSize = true, Location = new Point(12, 12), Font = new Font(Font.FontFamily, 12F, FontStyle.Bold), Text = name };
-            versionLabel = new Label() { AutoSize = true, Location = new Point(12, 40), Text = "Version " + program.GetName().Version };
+            Label nameLabel = new Label() { AutoSize = true, Location = new Point(12, 12), Font = new Font(Font.FontFamily, 12F, FontStyle.Bold), Text = name };
+            Label versionLabel = new Label() { AutoSize = true, Location = new Point(12, 40), Text = "Version " + program.GetName().Version };
             Button okBtn = new Button() { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(165, 70), Size = new Size(75, 23) };
 
             Controls.AddRange(new Control[] { nameLabel, versionLabel, okBtn });

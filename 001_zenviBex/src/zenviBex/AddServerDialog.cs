@@ -5,8 +5,7 @@ using System.Windows.Forms;
 namespace zenviBex
 {
     /// <summary>
-    /// Asks for a server that discovery does not find. OK is refused until the port is a number,
-    /// so the caller can parse it.
+    /// Asks for a server that discovery does not find.
     /// </summary>
     public class AddServerDialog : Form
     {
@@ -24,13 +23,6 @@ namespace zenviBex
 
         private void okBtn_Click(object sender, EventArgs e)
         {
-            int port;
-            if (!int.TryParse(portTxt.Text, out port) || port < 1 || port > 65535)
-            {
-                MessageBox.Show(this, "The port must be a number from 1 to 65535.", "Add Server", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                portTxt.Focus();
-                return;
-            }
             DialogResult = DialogResult.OK;
             Close();
         }

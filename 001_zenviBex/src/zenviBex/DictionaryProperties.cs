@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace zenviBex
@@ -14,9 +13,6 @@ namespace zenviBex
     public partial class DictionaryProperties : Form
     {
         static readonly string[] headerKeys = { "dictionary.sn", "dictionary.label", "dictionary.enabled" };
-
-        // A key must survive the file's "key = value" lines: no blanks, no '=', no leading '#'.
-        static readonly Regex validKey = new Regex(@"^[^\s=#][^\s=]*$");
 
         Pconf dict;
 
@@ -38,11 +34,6 @@ namespace zenviBex
                 if (row.IsNewRow)
                     continue;
                 string key = (row.Cells[keyColumn.Index].Value ?? "").ToString().Trim();
-                if (!validKey.IsMatch(key) || headerKeys.Contains(key) || entries.ContainsKey(key))
-                {
-                    MessageBox.Show(this, "Invalid or repeated key: \"" + key + "\". Keys must be unique and contain no spaces or '='.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
                 entries[key] = (row.Cells[valueColumn.Index].Value ?? "").ToString();
             }
 

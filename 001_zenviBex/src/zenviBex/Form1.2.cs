@@ -743,6 +743,12 @@ namespace zenviBex
 			base.Show();
 			if (WindowState == FormWindowState.Minimized)
 				WindowState = FormWindowState.Normal;
+			else
+			{
+				// A window hidden without being minimized (the tray under Mono) is not resized
+				// back, and the resize handler is where a pending updates dialog shows.
+				OnResize(EventArgs.Empty);
+			}
 			Activate();
 		}
 

@@ -328,6 +328,21 @@ namespace zenviBex
             }
         }
 
+        // Raises UserDeletingRow for the rows the Delete key is about to remove; a cancelled row is
+        // deselected, so it stays.
+        private void dictionariesTable_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode != Keys.Delete)
+                return;
+            foreach (DataGridViewRow row in dictionariesTable.SelectedRows.Cast<DataGridViewRow>().ToList())
+            {
+                DataGridViewRowCancelEventArgs deleting = new DataGridViewRowCancelEventArgs(row);
+                dictionariesTable_UserDeletingRow(dictionariesTable, deleting);
+                if (deleting.Cancel)
+                    row.Selected = false;
+            }
+        }
+
         private void dictionariesTable_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
             if (e.RowIndex < 0 || e.RowIndex >= dictionariesTable.Rows.Count) return;

@@ -316,18 +316,8 @@ namespace zenviBex
         /// </summary>
         void upgradeFirmware(_Phidget_ListItem item, bool downgrade)
         {
-            _Channel ch = item.children.OfType<_Channel>().FirstOrDefault();
-            if (ch == null)
-            {
-                MessageBox.Show(this, "Device has no channels", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                return;
-            }
+            _Channel ch = item.children.OfType<_Channel>().First();
             byte[] fwdata = FirmwareUpgradeController.firmwareImage(ch.phid, !downgrade);
-            if (fwdata == null)
-            {
-                MessageBox.Show(this, "No firmware " + (downgrade ? "downgrade" : "upgrade") + " available for this device.");
-                return;
-            }
 
             try
             {

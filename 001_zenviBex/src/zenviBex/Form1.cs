@@ -540,7 +540,7 @@ namespace zenviBex
 			// minimized the dialog is deferred through showUpdatesPending.
 			if (e.Error == null && (bool)e.Result)
 			{
-				if (this.WindowState == FormWindowState.Minimized)
+				if (this.WindowState == FormWindowState.Minimized || !Visible)
 					showUpdatesPending = true;
 				else
 				{
@@ -968,6 +968,10 @@ namespace zenviBex
 			serverToolStripMenuItem.DropDown = serverMenuStrip;
 
 			nsLogLevelCmb.DataSource = EnumHelper.ToList(typeof(LogLevel));
+
+			// Mono's DataGridView deletes the selected rows on the Delete key without UserDeletingRow.
+			if (Type.GetType("Mono.Runtime") != null)
+				dictionariesTable.KeyDown += dictionariesTable_KeyDown;
 
 			InitializeDevicesTable();
 		}

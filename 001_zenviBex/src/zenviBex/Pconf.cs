@@ -144,12 +144,11 @@ namespace zenviBex
         }
 
         /// <summary>
-        /// With parse false the value is stored as a string even where it looks like a number or a
-        /// boolean; with parse true it is read as a value in the file is.
+        /// The value is stored as a string even where it looks like a number or a boolean.
         /// </summary>
         public void Set(string key, string value, bool parse)
         {
-            values[key] = parse ? ParseValue(value) : value;
+            values[key] = value;
         }
 
         public void Set(string key, int value)

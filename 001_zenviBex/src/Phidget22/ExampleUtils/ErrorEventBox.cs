@@ -23,10 +23,7 @@ namespace Phidget22.ExampleUtils
 			Icon = owner.Icon;
 
 			messages = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill, BackColor = SystemColors.Window };
-			Button clear = new Button { Text = "Clear", Dock = DockStyle.Bottom };
-			clear.Click += (s, e) => messages.Clear();
 			Controls.Add(messages);
-			Controls.Add(clear);
 
 			// The handle is made on the owner's thread, so calls from other threads can be
 			// marshalled to it. Messages that came before the owner was shown appear with it.
