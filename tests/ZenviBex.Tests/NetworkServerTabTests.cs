@@ -176,8 +176,13 @@ namespace ZenviBex.Tests
             {
                 DataGridView grid = h.Get<DataGridView>("dictionariesTable");
                 object next = h.Call("getNextDictionarySerial");
-                int row = grid.Rows.Add("", null, false);
-                h.Call("dictionariesTable_CellEndEdit", grid, new DataGridViewCellEventArgs(0, row));
+                // An entry typed into the grid's new row.
+                int row = grid.NewRowIndex;
+                grid.CurrentCell = grid.Rows[row].Cells[0];
+                grid.BeginEdit(false);
+                grid.EditingControl.Text = "lab 0";
+                grid.EndEdit();
+                PanelHarness.Pump(100);
                 serial = (int)grid.Rows[row].Cells[1].Value;
                 Assert.Equal(next, serial);                                // the next free serial...
                 file = Path.Combine(dictDir, serial + ".dpc");

@@ -969,9 +969,14 @@ namespace zenviBex
 
 			nsLogLevelCmb.DataSource = EnumHelper.ToList(typeof(LogLevel));
 
-			// Mono's DataGridView deletes the selected rows on the Delete key without UserDeletingRow.
+			// Mono's DataGridView deletes the selected rows on the Delete key without UserDeletingRow,
+			// and adds the row below a new entry only after its CellEndEdit.
 			if (Type.GetType("Mono.Runtime") != null)
+			{
 				dictionariesTable.KeyDown += dictionariesTable_KeyDown;
+				dictionariesTable.CellEndEdit -= dictionariesTable_CellEndEdit;
+				dictionariesTable.CellEndEdit += (s, e) => BeginInvoke(new DataGridViewCellEventHandler(dictionariesTable_CellEndEdit), s, e);
+			}
 
 			InitializeDevicesTable();
 		}
