@@ -81,7 +81,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
         internal float ValueToPixel(double v)
         {
             double v0 = ScaleView.ViewMinimum, v1 = ScaleView.ViewMaximum;
-            return (float)(pixelStart + (v - v0) / (v1 - v0) * (pixelEnd - pixelStart));
+            // Kept within 1e5 pixels: lines to points far outside a narrow view (1e11 pixels away) are not drawn at all.
+            return (float)Math.Max(-1e5, Math.Min(1e5, pixelStart + (v - v0) / (v1 - v0) * (pixelEnd - pixelStart)));
         }
 
         internal void Arrange() { if (area != null && area.chart != null) area.chart.Arrange(); }
@@ -361,12 +362,14 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         private void DrawAxis(Graphics g, Axis axis, ChartArea a)
         {
-            double v0 = axis.ScaleView.ViewMinimum, v1 = axis.ScaleView.ViewMaximum, step = Axis.Step(v1 - v0);
+            double v0 = axis.ScaleView.ViewMinimum, v1 = axis.ScaleView.ViewMaximum, step = Axis.Step(v1 - v0), first = Math.Ceiling(v0 / step) * step;
             using (Pen grid = new Pen(Color.Gainsboro))
             using (Pen line = new Pen(axis.LineColor))
             {
-                for (double v = Math.Ceiling(v0 / step) * step; v <= v1 + step / 1000; v += step)
+                // Counted steps: a step below the values' precision (a range of 1e-14 at 300) would not move v += step.
+                for (int i = 0; first + i * step <= v1 + step / 1000; i++)
                 {
+                    double v = first + i * step;
                     float p = axis.ValueToPixel(v);
                     string text = (Math.Round(v / step) * step).ToString("G6");
                     if (axis.vertical)

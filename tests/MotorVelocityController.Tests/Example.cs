@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
 using MotorVelocityController_Example;
 using Phidget22;
 using Xunit;
@@ -87,6 +89,16 @@ namespace MotorVelocityController_Example.Tests
 		{
 			Get<TextBox>(box).Text = text;
 			Call(box + "_KeyDown", Get<TextBox>(box), new KeyEventArgs(Keys.Enter));
+		}
+
+		/// <summary>Queues samples [seconds, velocity, target, duty cycle] as the velocity events do and draws them with a graph of that many seconds.</summary>
+		public Chart Graph(int seconds, IEnumerable<double[]> samples)
+		{
+			Set("dataPoints", seconds);
+			foreach (double[] sample in samples)
+				Get<ConcurrentQueue<double[]>>("GraphVelocitys").Enqueue(sample);
+			Click("graphTimer_Tick");
+			return Get<Chart>("VelocityChart");
 		}
 
 		public string Errors { get { return Get<Form>("errorBox").Controls.OfType<TextBox>().Single().Text; } }

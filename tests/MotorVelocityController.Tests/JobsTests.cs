@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using MotorVelocityController_Example;
@@ -77,6 +78,20 @@ namespace MotorVelocityController_Example.Tests
 				Assert.Empty(chart.Series["MotorVelocity"].Points);
 				x.Click("playPause_Click");
 				Assert.True(Example.Until(() => chart.Series["MotorVelocity"].Points.Count > 0), "drawing resumes");
+			}
+		}
+
+		/// <summary>With a graph length of 1 s a settled motor leaves a velocity range of one rounding step for the chart to draw.</summary>
+		[Fact]
+		public void Sandbox_graph_draws_a_settled_motor()
+		{
+			using (var x = new Example(attach: false))
+			{
+				Chart chart = x.Graph(1, Enumerable.Range(0, 31).Select(i => new[] { i / 10d, i % 2 == 0 ? -300 : -299.99999999999994, -300, 0.5 }));
+				// Drawn on a thread of its own, so a drawing that never ends fails the test rather than hanging it.
+				var draw = new Thread(() => chart.DrawToBitmap(new Bitmap(chart.Width, chart.Height), chart.ClientRectangle)) { IsBackground = true };
+				draw.Start();
+				Assert.True(draw.Join(5000), "the chart is drawn");
 			}
 		}
 

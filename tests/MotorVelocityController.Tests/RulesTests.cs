@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
@@ -53,12 +52,7 @@ namespace MotorVelocityController_Example.Tests
 		{
 			using (var x = new Example(attach: false))
 			{
-				x.Set("dataPoints", 10);
-				var samples = x.Get<ConcurrentQueue<double[]>>("GraphVelocitys");
-				for (int i = 0; i <= 300; i++)
-					samples.Enqueue(new[] { i / 10d, i, 100, 0.5 });
-				x.Click("graphTimer_Tick");
-				Chart chart = x.Get<Chart>("VelocityChart");
+				Chart chart = x.Graph(10, Enumerable.Range(0, 301).Select(i => new[] { i / 10d, i, 100, 0.5 }));
 				var points = chart.Series["MotorVelocity"].Points;
 				Assert.Equal(20, points[0].XValue);
 				Assert.Equal(30, points.Last().XValue);
