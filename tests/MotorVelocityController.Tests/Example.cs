@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using MotorVelocityController_Example;
 using Phidget22;
+using Phidget22.ExampleUtils;
 using Xunit;
 
 // One at a time on one thread: Mono's WindowsFormsSynchronizationContext posts to the thread that first used it.
@@ -32,9 +33,10 @@ namespace MotorVelocityController_Example.Tests
 		public readonly MotorVelocityController Motor = new MotorVelocityController { HubPort = 2 };
 		readonly System.Windows.Forms.Timer dialogs = new System.Windows.Forms.Timer { Interval = 100 };
 
-		public Example(Func<Form, bool> answer = null, bool attach = true)
+		/// <summary>With args the form is the program's own, opening the channel that command line names.</summary>
+		public Example(Func<Form, bool> answer = null, bool attach = true, string world = World, string[] args = null)
 		{
-			Load(World);
+			Load(world);
 			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			Phidget.InvokeEventCallbacks = true;
 			dialogs.Tick += (s, e) =>
@@ -43,7 +45,8 @@ namespace MotorVelocityController_Example.Tests
 					if (answer != null && answer(f)) break;
 			};
 			dialogs.Start();
-			Form = new Form1(Motor);
+			Form = args == null ? new Form1(Motor) : new Form1();
+			if (args != null) Set("openArgs", new CommandLineOpen(Form, args));
 			if (!attach) return;
 			Form.Show();
 			Assert.True(Until(() => Get<TabControl>("modeTab").Enabled), "the motor attaches");

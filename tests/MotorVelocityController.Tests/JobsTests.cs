@@ -3,11 +3,13 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using MotorVelocityController_Example;
 using Newtonsoft.Json;
+using Phidget22;
 using Xunit;
 
 namespace MotorVelocityController_Example.Tests
@@ -93,6 +95,14 @@ namespace MotorVelocityController_Example.Tests
 				draw.Start();
 				Assert.True(draw.Join(5000), "the chart is drawn");
 			}
+		}
+
+		[Fact]
+		public void Command_line_s_opens_the_channel_on_that_server()
+		{
+			string world = "server labpi srvname=\"Lab Pi\"\n" + Regex.Replace(Example.World, "(?m)^(?=.)", "    ");
+			using (var x = new Example(world: world, args: new[] { "-s", "Lab Pi" }))
+				Assert.True(x.Get<MotorVelocityController>("motor").IsRemote);
 		}
 
 		[Fact]

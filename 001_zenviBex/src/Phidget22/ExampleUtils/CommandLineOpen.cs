@@ -42,6 +42,8 @@ namespace Phidget22.ExampleUtils
 							if (value == null) throw new FormatException("a server name must follow.");
 							ch.ServerName = value.Trim('"');
 							ch.IsRemote = true;
+							// A channel on a server attaches only once servers are discovered.
+							Net.EnableServerDiscovery(ServerType.DeviceRemote);
 							break;
 						default:
 							// Options meant for a host (a test runner, for example) are passed over.
