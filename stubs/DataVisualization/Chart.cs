@@ -224,7 +224,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         protected override void RemoveItem(int index) { this[index].chart = null; base.RemoveItem(index); chart.Changed(); }
     }
 
-    /// <summary>Not raised by this stand-in; the type is what view handlers take.</summary>
+    /// <summary>Raised by AxisViewChanged after a zoom the user makes.</summary>
     public class ViewEventArgs : EventArgs
     {
         public ViewEventArgs(Axis axis) { Axis = axis; }
@@ -285,6 +285,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public LegendCollection Legends { get; private set; }
         public SeriesCollection Series { get; private set; }
         public ChartColorPalette Palette { get; set; } = ChartColorPalette.Bright;
+        /// <summary>Raised after a zoom the user makes, as the real chart does (not after ScaleView.Zoom in code).</summary>
+        public event EventHandler<ViewEventArgs> AxisViewChanged;
 
         public void BeginInit() { initializing = true; }
         public void EndInit() { initializing = false; Changed(); }
@@ -438,7 +440,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
             double from = Math.Round(axis.PixelPositionToValue(Math.Min(selectFrom, selectTo)) / interval) * interval;
             double to = Math.Round(axis.PixelPositionToValue(Math.Max(selectFrom, selectTo)) / interval) * interval;
             selectFrom = -1;
-            if (to > from) axis.ScaleView.Zoom(from, to);
+            if (to > from)
+            {
+                axis.ScaleView.Zoom(from, to);
+                if (AxisViewChanged != null) AxisViewChanged(this, new ViewEventArgs(axis));
+            }
             Invalidate();
         }
     }

@@ -106,6 +106,23 @@ namespace MotorVelocityController_Example.Tests
 		}
 
 		[Fact]
+		public void Tune_drag_zoom_in_one_area_zooms_all_three()
+		{
+			using (var x = new Example())
+			{
+				x.Get<TabControl>("modeTab").SelectedIndex = 1;
+				Chart chart = x.Get<Chart>("VelocityChart");
+				int y = chart.Height * 80 / 100; // in the duty cycle area
+				foreach (string e in new[] { "OnMouseDown", "OnMouseMove", "OnMouseUp" })
+					typeof(Control).GetMethod(e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart,
+						new object[] { new MouseEventArgs(MouseButtons.Left, 1, e == "OnMouseDown" ? chart.Width / 4 : chart.Width / 2, y, 0) });
+				AxisScaleView view = chart.ChartAreas[2].AxisX.ScaleView;
+				Assert.True(view.IsZoomed);
+				Assert.All(chart.ChartAreas, a => Assert.Equal(new[] { view.Position, view.Size }, new[] { a.AxisX.ScaleView.Position, a.AxisX.ScaleView.Size }));
+			}
+		}
+
+		[Fact]
 		public void Tune_overlays_three_step_tests_with_switchable_traces_and_wheel_zoom()
 		{
 			using (var x = new Example())

@@ -193,6 +193,7 @@ namespace MotorVelocityController_Example
             VelocityChart.ChartAreas[2].CursorX.IsUserSelectionEnabled = true;
             VelocityChart.ChartAreas[2].CursorX.Interval = 0.01;
             VelocityChart.MouseWheel += VelocityChart_MouseWheel;
+            VelocityChart.AxisViewChanged += VelocityChart_AxisViewChanged;
             // The error area stays hidden unless initializeExtraGraphing runs for a device that
             // supports expected velocity.
             VelocityChart.ChartAreas[1].Visible = false;
