@@ -55,7 +55,7 @@ namespace ObveVan
             // remaining process of that name.
             try
             {
-                foreach (Process p in Process.GetProcessesByName(name))
+                foreach (Process p in ProcessHelper.GetProcessesByName(name))
                     p.Kill();
             }
             catch

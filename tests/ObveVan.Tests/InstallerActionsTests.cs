@@ -105,6 +105,24 @@ namespace ObveVan.Tests
         }
 
         [Fact]
+        public void InstallEndsAProgramThatRunsUnderMono()
+        {
+            string victim = Path.Combine(scratch, "obvemonovictim.exe");
+            File.Copy(server, victim, true);
+            Process old = Process.Start(new ProcessStartInfo("mono", "\"" + victim + "\"") { UseShellExecute = false });
+            try
+            {
+                obve("install", "/ProcessToKill=obvemonovictim");
+                Assert.True(old.WaitForExit(5000));
+            }
+            finally
+            {
+                if (!old.HasExited)
+                    old.Kill();
+            }
+        }
+
+        [Fact]
         public void UninstallRemovesEverythingAndAnUpgradeKeepsTheServiceState()
         {
             string[] names = { "/ServiceName=ObveUp", "/FirewallRule=ObveUp", "/FirewallProgram=" + server };

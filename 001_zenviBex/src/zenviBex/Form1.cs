@@ -52,7 +52,7 @@ namespace zenviBex
 
 			//Check to see if an instance of the application is already running.
 			//If there is, Show that window and quit, unless they started from StartStop, RestartService, ChangeParams, or ChangeOptions
-			foreach (Process clsProcess in Program.GetProcessesByName("ZenviBex"))
+			foreach (Process clsProcess in ProcessHelper.GetProcessesByName("ZenviBex"))
 			{
 				// GetProcessesByName also returns this process, so it is skipped.
 				if (clsProcess.Id != Process.GetCurrentProcess().Id)

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace zenviBex
@@ -36,29 +34,6 @@ namespace zenviBex
 				// Mono: a start that hands over to a running instance closes the window in its
 				// Load, and Run then fails to show it.
 			}
-		}
-
-		/// <summary>
-		/// Process.GetProcessesByName, which under Mono names every program it runs "mono-sgen":
-		/// there a process of the program is found by the program file on its command line.
-		/// </summary>
-		public static Process[] GetProcessesByName(string name)
-		{
-			if (Type.GetType("Mono.Runtime") == null)
-				return Process.GetProcessesByName(name);
-
-			return Process.GetProcesses().Where(p =>
-			{
-				try
-				{
-					return File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0').Skip(1)
-						.Any(arg => Path.GetFileName(arg) == name + ".exe");
-				}
-				catch
-				{
-					return false;
-				}
-			}).ToArray();
 		}
 
 		/// <summary>
