@@ -463,8 +463,7 @@ namespace BrightIdeasSoftware
             base.OnMouseUp(e);
             if (e.Button != MouseButtons.Right)
                 return;
-            int col;
-            ListViewItem item = CellAt(e.Location, out col);
+            ListViewItem item = HitTest(e.Location).Item;
             if (item != null && !item.Selected)
                 item.Selected = true;
             CellRightClickEventArgs args = new CellRightClickEventArgs { Model = item != null ? ((Row)item.Tag).Model : null };
