@@ -96,7 +96,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 if (!double.IsNaN(v)) { lo = Math.Min(lo, v); hi = Math.Max(hi, v); }
             if (lo > hi) { lo = 0; hi = 1; }
             bool positive = lo >= 0;
-            if (lo == hi) { lo -= 0.5; hi += 0.5; }
+            // A flat series, or one too flat for six-digit labels to tell apart, is drawn inside a unit range.
+            if (hi - lo <= Math.Abs(hi) * 1e-4) { lo -= 0.5; hi += 0.5; }
             if (!double.IsNaN(Maximum)) hi = Maximum;
             if (lo >= hi) lo = hi - 1;
             double step = Step(hi - lo);

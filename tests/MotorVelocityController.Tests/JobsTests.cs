@@ -89,11 +89,16 @@ namespace MotorVelocityController_Example.Tests
 		{
 			using (var x = new Example(attach: false))
 			{
-				Chart chart = x.Graph(1, Enumerable.Range(0, 31).Select(i => new[] { i / 10d, i % 2 == 0 ? -300 : -299.99999999999994, -300, 0.5 }));
+				Chart chart = x.Graph(1, Enumerable.Range(0, 31).Select(i => new[] { i / 10d, i % 2 == 0 ? 100 : 99.999999999999986, 100, 0.5 }));
+				chart.Series["MotorVelocity"].Color = Color.Red;
+				var bitmap = new Bitmap(chart.Width, chart.Height);
 				// Drawn on a thread of its own, so a drawing that never ends fails the test rather than hanging it.
-				var draw = new Thread(() => chart.DrawToBitmap(new Bitmap(chart.Width, chart.Height), chart.ClientRectangle)) { IsBackground = true };
+				var draw = new Thread(() => chart.DrawToBitmap(bitmap, chart.ClientRectangle)) { IsBackground = true };
 				draw.Start();
 				Assert.True(draw.Join(5000), "the chart is drawn");
+				// The measured velocity's line: a row of the velocity area (the top third) mostly red
+				Assert.Contains(Enumerable.Range(0, bitmap.Height / 3), py =>
+					Enumerable.Range(0, bitmap.Width).Count(px => bitmap.GetPixel(px, py).ToArgb() == Color.Red.ToArgb()) > bitmap.Width / 2);
 			}
 		}
 
@@ -151,6 +156,11 @@ namespace MotorVelocityController_Example.Tests
 				typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
 					.Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, chart.Width / 3, 50, 120) });
 				Assert.All(chart.ChartAreas, a => Assert.True(a.AxisX.ScaleView.ViewMaximum - a.AxisX.ScaleView.ViewMinimum < 1.5));
+
+				// Leaving tuning with a run's trace hidden
+				x.Get<TabControl>("modeTab").SelectedIndex = 0;
+				Assert.False(x.Form.IsDisposed);
+				Assert.DoesNotContain(chart.Series, s => s.Name.Contains(" Run "));
 			}
 		}
 

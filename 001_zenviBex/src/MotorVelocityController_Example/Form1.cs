@@ -1601,6 +1601,7 @@ namespace MotorVelocityController_Example
                     //show pause play button
                     playPause.Visible = true;
 
+                    enableCheckControls(-1);
                     //Fix for chart bug
                     foreach (Series series in VelocitySeries)
                         VelocityChart.Series.Remove(series);
@@ -1639,7 +1640,6 @@ namespace MotorVelocityController_Example
                     dutyCycleCheck.Visible = true;
 
 
-                    enableCheckControls(-1);
                     FZoomLevel = 0;
                     VelocityChart.ChartAreas[0].AxisX.ScaleView.ZoomReset();
                     VelocityChart.ChartAreas[1].AxisX.ScaleView.ZoomReset();
@@ -1952,6 +1952,7 @@ namespace MotorVelocityController_Example
         {
             Suspend();
             clearGraphPoints();
+            enableCheckControls(-1);
 
             foreach (Series series in VelocitySeries)
                 VelocityChart.Series.Remove(series);
@@ -1977,8 +1978,6 @@ namespace MotorVelocityController_Example
 
             tuningGraphTimer.Stop();
             intervalTimer.Stop();
-
-            enableCheckControls(-1);
 
             run0Vel.Text = "Run 0 Velocity";
             run0Err.Text = "Run 0 Error";
