@@ -172,7 +172,9 @@ namespace ZenviBex.Tests
         {
             // Example windows run on threads of their own, and Mono runs every message filter (this
             // window's too) on any thread: the next test starts once the closed ones have ended.
-            Pump(10000, () => Program.exampleThreads == 0);
+            // This thread waits without drawing, as tests do while such a window is open: libgdiplus
+            // crashes (fontconfig double free) when two threads draw text at once.
+            SpinWait.SpinUntil(() => Program.exampleThreads == 0, 10000);
             Application.RemoveMessageFilter(Form);
             // File > Exit: the window closes for good and the manager is closed.
             Set("exit", true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using BrightIdeasSoftware;
 using Xunit;
@@ -93,10 +94,11 @@ namespace ZenviBex.Tests
                 _Computer labpi = null;
                 Assert.True(PanelHarness.Pump(10000, () => (labpi = Server(h, "Lab Pi")) != null && labpi.children.Count > 0));
                 Select(h, labpi);
-                h.Click("showServerClientsToolStripMenuItem_Click");
+                // The window runs on a thread of its own: this one waits without drawing (see PanelHarness.Dispose).
+                h.Call("showServerClientsToolStripMenuItem_Click", h.Form, EventArgs.Empty);
                 Form window = null;
                 string tree = null;
-                Assert.True(PanelHarness.Pump(10000, () =>
+                Assert.True(SpinWait.SpinUntil(() =>
                 {
                     window = Application.OpenForms.OfType<ServerConnections>().FirstOrDefault();
                     if (window == null)
@@ -104,7 +106,7 @@ namespace ZenviBex.Tests
                     tree = (string)window.Invoke(new Func<string>(() => string.Join("|", window.Controls.OfType<TreeView>().Single().Nodes
                         .Cast<TreeNode>().Where(n => n.Text != "").Select(n => n.Text.Split(' ')[1] + ">" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text.Split('(')[0].Trim()))))));
                     return tree.Contains(">Monitoring and Control");
-                }));
+                }, 10000));
                 Assert.StartsWith("(127.0.0.1:", tree);
                 window.Invoke(new Action(window.Close));
             }
@@ -118,10 +120,11 @@ namespace ZenviBex.Tests
                 var local = h.Get<List<_Phidget_ListItem>>("attachedPhidgets").OfType<_Computer>().Single(c => !c.IsRemote);
                 var channels = local.children.SelectMany(d => d.children).OfType<_Channel>().ToList();
                 h.Set("selectedDeviceTableItem", channels.Single(c => c.phid is Phidget22.MotorVelocityController));
-                h.Click("openSelectedChannelToolStripMenuItem_Click");
-                Assert.True(PanelHarness.Pump(10000, () => Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().Any()));
+                h.Call("openSelectedChannelToolStripMenuItem_Click", h.Form, EventArgs.Empty);
+                Assert.True(SpinWait.SpinUntil(() => Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().Any(), 10000));
                 Form example = Application.OpenForms.OfType<MotorVelocityController_Example.Form1>().First();
                 example.Invoke(new Action(example.Close));
+                Assert.True(SpinWait.SpinUntil(() => Program.exampleThreads == 0, 10000));
 
                 string said = null;
                 // Only the message box: a closed example window may still count as open and visible for a moment.
