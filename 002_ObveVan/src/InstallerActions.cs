@@ -51,12 +51,20 @@ namespace ObveVan
         // Kill every process with the given name (without the .exe suffix).
         void killProcess(string name)
         {
-            // A process that exits or refuses to die throws, and the catch then skips every
-            // remaining process of that name.
+            // A process that exits or refuses to die throws; the others of that name are still
+            // killed.
             try
             {
                 foreach (Process p in ProcessHelper.GetProcessesByName(name))
-                    p.Kill();
+                {
+                    try
+                    {
+                        p.Kill();
+                    }
+                    catch
+                    {
+                    }
+                }
             }
             catch
             {
@@ -70,16 +78,18 @@ namespace ObveVan
             {
                 // Opens the 64-bit view so the Run entry is written to the native key even when
                 // this runs as a 32-bit process.
-                RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                RegistryKey key = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                if (key == null)
-                    return;
-                // The manager is started with the argument 4. Removal only deletes an existing
-                // value, so uninstalling twice is harmless.
-                if (state)
-                    key.SetValue(name, "\"" + path + "\" 4", RegistryValueKind.String);
-                else if (key.GetValue(name) != null)
-                    key.DeleteValue(name);
+                using (RegistryKey hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+                using (RegistryKey key = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                {
+                    if (key == null)
+                        return;
+                    // The manager is started with the argument 4. Removal only deletes an existing
+                    // value, so uninstalling twice is harmless.
+                    if (state)
+                        key.SetValue(name, "\"" + path + "\" 4", RegistryValueKind.String);
+                    else if (key.GetValue(name) != null)
+                        key.DeleteValue(name);
+                }
             }
             catch
             {

@@ -157,10 +157,16 @@ namespace MotorVelocityController_Example.Tests
 					.Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, chart.Width / 3, 50, 120) });
 				Assert.All(chart.ChartAreas, a => Assert.True(a.AxisX.ScaleView.ViewMaximum - a.AxisX.ScaleView.ViewMinimum < 1.5));
 
-				// Leaving tuning with a run's trace hidden
+				// Leaving tuning with a run's trace hidden, and during a run: the run ends there
+				x.Click("tuningRun_Click");
 				x.Get<TabControl>("modeTab").SelectedIndex = 0;
 				Assert.False(x.Form.IsDisposed);
 				Assert.DoesNotContain(chart.Series, s => s.Name.Contains(" Run "));
+				x.Click("setEngaged_Click");
+				x.Enter("targetVelocityText", "150");
+				Example.Pump(1500);
+				Assert.Equal(150, x.Motor.TargetVelocity);
+				Assert.NotEmpty(chart.Series["MotorVelocity"].Points);
 			}
 		}
 

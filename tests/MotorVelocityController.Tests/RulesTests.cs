@@ -27,6 +27,18 @@ namespace MotorVelocityController_Example.Tests
 			}
 		}
 
+		/// <summary>A device with the position source box starts on the Hall sensor, its default, when no parameters file is loaded.</summary>
+		[Fact]
+		public void Device_defaults_use_the_Hall_sensor()
+		{
+			using (var x = new Example(world: Example.World.Replace("PH_BRIDGED_MOTOR_VELOCITY_CONTROLLER", "PH_MOTOR_VELOCITY_CONTROLLER")))
+			{
+				Assert.True(x.Get<CheckBox>("hallSensorBox").Visible);
+				Assert.False(x.Get<CheckBox>("hallSensorBox").Checked);
+				Assert.Equal(Phidget22.PositionType.HallSensor, x.Motor.PositionType);
+			}
+		}
+
 		/// <summary>Intervals of 1 s or more set the run timer and an axis of 2.2 intervals; others are refused.</summary>
 		[Theory]
 		[InlineData("3", 3, "3", null)]

@@ -186,7 +186,14 @@ namespace ZenviBex.Tests
                 serial = (int)grid.Rows[row].Cells[1].Value;
                 Assert.Equal(next, serial);                                // the next free serial...
                 file = Path.Combine(dictDir, serial + ".dpc");
-                grid.Rows[row].Cells[0].Value = "lab 1";                   // ...and edits reach its file
+                Assert.Empty(withDialogs(() =>                             // ...and edits reach its file
+                {
+                    grid.CurrentCell = grid.Rows[row].Cells[0];
+                    grid.BeginEdit(false);
+                    grid.EditingControl.Text = "lab 1";
+                    grid.EndEdit();
+                    PanelHarness.Pump(100);
+                }));
                 withDialogs(() => h.Call("dictionariesTable_CellContentClick", grid, new DataGridViewCellEventArgs(3, row)), f =>
                 {
                     DataGridView entries = (DataGridView)f.Controls["entriesGrid"];

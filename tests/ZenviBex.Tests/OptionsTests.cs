@@ -63,7 +63,7 @@ namespace ZenviBex.Tests
                     Check(p, "expandRemoteServersChk", false);
                     PanelHarness.Field<Button>(p, "okBtn").PerformClick();
                 });
-                Assert.Equal("\"" + typeof(Form1).Assembly.Location + "\" 4", run.GetValue("ZenviBex"));
+                Assert.Equal("\"" + typeof(Form1).Assembly.Location + "\" 4", Registry.LocalMachine.OpenSubKey(RunKey).GetValue("ZenviBex"));
                 Assert.Equal(new object[] { true, 5, false, false, false }, new object[] { Settings.Default.logsEnabled, Settings.Default.logsLevel,
                     Settings.Default.enableMdns, Settings.Default.checkForUpdates, Settings.Default.expandServers });
                 string mark = Guid.NewGuid().ToString();
@@ -86,7 +86,7 @@ namespace ZenviBex.Tests
                     Check(p, "startupBox", false);
                     PanelHarness.Field<Button>(p, "okBtn").PerformClick();
                 });
-                Assert.Null(run.GetValue("ZenviBex"));
+                Assert.Null(Registry.LocalMachine.OpenSubKey(RunKey).GetValue("ZenviBex"));
 
                 h.Click("exitToolStripMenuItem1_Click");
                 Assert.True(h.Form.IsDisposed, "exit");
@@ -175,13 +175,23 @@ namespace ZenviBex.Tests
                 PanelHarness.WithDialog<AboutBox>(() => h.Click("aboutPhidgetControlPanelToolStripMenuItem_Click"), a => a.Close());
         }
 
-        [Fact]
-        public void MakeChanges_StartsTheProgramAgainToChangeTheServerSettingsAndQuits()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void MakeChanges_StartsTheProgramAgainToChangeTheServerSettingsAndQuits(bool fromOptions)
         {
             using (PanelHarness h = new PanelHarness(PanelHarness.ExampleSim))
             {
-                h.Click("getAdminRighstButton_Click");
-                Assert.True(PanelHarness.Pump(10000, () => h.Form.IsDisposed));
+                OptionsPane pane = h.Get<OptionsPane>("optionsPane");
+                if (fromOptions)
+                {
+                    // The Options window's own button, for a user who is no administrator: the open window closes too.
+                    typeof(OptionsPane).GetField("IsAdmin", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pane, false);
+                    Options(h, p => PanelHarness.Field<Button>(p, "getAdminRighstButton").PerformClick());
+                }
+                else
+                    h.Click("getAdminRighstButton_Click");
+                Assert.True(PanelHarness.Pump(10000, () => h.Form.IsDisposed && (!fromOptions || pane.IsDisposed)));
             }
         }
     }

@@ -15,6 +15,7 @@ namespace MotorVelocityController_Example
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.Windows.Forms.DataVisualization.Charting.ChartArea chartArea1 = new System.Windows.Forms.DataVisualization.Charting.ChartArea();
             System.Windows.Forms.DataVisualization.Charting.ChartArea chartArea2 = new System.Windows.Forms.DataVisualization.Charting.ChartArea();
             System.Windows.Forms.DataVisualization.Charting.ChartArea chartArea3 = new System.Windows.Forms.DataVisualization.Charting.ChartArea();
@@ -29,7 +30,7 @@ namespace MotorVelocityController_Example
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
             this.label13 = new System.Windows.Forms.Label();
             this.currentRegText = new System.Windows.Forms.NumericUpDown();
-            this.graphTimer = new System.Windows.Forms.Timer();
+            this.graphTimer = new System.Windows.Forms.Timer(this.components);
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -111,11 +112,11 @@ namespace MotorVelocityController_Example
             this.label2 = new System.Windows.Forms.Label();
             this.label18 = new System.Windows.Forms.Label();
             this.VelocityChart = new System.Windows.Forms.DataVisualization.Charting.Chart();
-            this.tuningGraphTimer = new System.Windows.Forms.Timer();
+            this.tuningGraphTimer = new System.Windows.Forms.Timer(this.components);
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
             this.fileNameLabel = new System.Windows.Forms.ToolStripStatusLabel();
-            this.inductanceTimer = new System.Windows.Forms.Timer();
-            this.velocityUpdateTimer = new System.Windows.Forms.Timer();
+            this.inductanceTimer = new System.Windows.Forms.Timer(this.components);
+            this.velocityUpdateTimer = new System.Windows.Forms.Timer(this.components);
             this.playPause = new System.Windows.Forms.Button();
             this.phidgetInfoBox1 = new Phidget22.ExampleUtils.PhidgetInfoBox();
             ((System.ComponentModel.ISupportInitialize)(this.currentRegText)).BeginInit();

@@ -92,7 +92,7 @@ namespace MotorVelocityController_Example
 
         /// <summary>
         /// Reads the embedded image on each call. Returns null if no resource name ends with
-        /// pause.png.
+        /// pause.png. The button's image it replaces is disposed.
         /// </summary>
         internal static Image pauseImage
         {
@@ -226,8 +226,9 @@ namespace MotorVelocityController_Example
             // Times the two phases of a tuning run. Its Elapsed event is raised off the UI thread.
             intervalTimer = new System.Timers.Timer();
             intervalTimer.Elapsed += intervalTimer_Tick;
+            components.Add(intervalTimer);
 
-            maxElapsedTimer = new System.Windows.Forms.Timer
+            maxElapsedTimer = new System.Windows.Forms.Timer(components)
             {
                 Interval = 1000
             };
@@ -235,6 +236,7 @@ namespace MotorVelocityController_Example
             maxElapsedTimer.Tick += MaxElapsedTimer_Tick;
 
             dataPointsText.Text = dataPointsTrk.Value.ToString();
+            dataPoints = dataPointsTrk.Value;
             intervalTxt.Text = "2";
 
             // Starts with a 2 s interval: a 2000 ms timer and a 4.4 s axis.
@@ -409,7 +411,7 @@ namespace MotorVelocityController_Example
             // chosen, or the file failed to read.
             if (Properties.Settings.Default.lastMotorData == string.Empty)
             {
-                paramaters = new PID_DATA(TunerMode.VELOCITY, defaults.rescaleFactor, defaults.Kp, defaults.Ki, defaults.Kd, defaults.acceleration, defaults.deadband, defaults.currentLimit, true, defaults.surgeCurrentLimit);
+                paramaters = new PID_DATA(TunerMode.VELOCITY, defaults.rescaleFactor, defaults.Kp, defaults.Ki, defaults.Kd, defaults.acceleration, defaults.deadband, defaults.currentLimit, false, defaults.surgeCurrentLimit);
             }
 
             // Asks for data at the fastest rate the device allows, to give the graph the most
@@ -522,7 +524,8 @@ namespace MotorVelocityController_Example
             surgePanel.Visible = false;
             playPauseState = 0;
 
-            playPause.Image = pauseImage;
+            using (playPause.Image)
+                playPause.Image = pauseImage;
         }
 
         private void motor_error(object sender, Phidget22.Events.ErrorEventArgs e)
@@ -652,13 +655,16 @@ namespace MotorVelocityController_Example
                 if (appMode == Mode.SANDBOX)
                 {
                     // Drops the oldest points while the measured series spans more than dataPoints
-                    // seconds of X. Every series loses its first point together, so all series
-                    // keep the same length. If the series is empty, Last() throws, the empty catch
-                    // ends the tick, and the finally block still resumes the chart.
+                    // seconds of X. Every series but the target loses its first point together, so
+                    // they keep the same length; the target, which has an extra point at each step,
+                    // loses its points up to the time of the one dropped. If the series is empty,
+                    // Last() throws, the empty catch ends the tick, and the finally block still
+                    // resumes the chart.
                     while (VelocityChart.Series["MotorVelocity"].Points.Last().XValue - VelocityChart.Series["MotorVelocity"].Points[0].XValue > dataPoints)
                     {
+                        while (VelocityChart.Series["TargetVelocity"].Points[0].XValue <= VelocityChart.Series["MotorVelocity"].Points[0].XValue)
+                            VelocityChart.Series["TargetVelocity"].Points.RemoveAt(0);
                         VelocityChart.Series["MotorVelocity"].Points.RemoveAt(0);
-                        VelocityChart.Series["TargetVelocity"].Points.RemoveAt(0);
 
                         if (expectedVelocityFlag)
                         {
@@ -920,13 +926,15 @@ namespace MotorVelocityController_Example
             {
                 graphTimer.Stop();
                 playPauseState = 1;
-                playPause.Image = playImage;
+                using (playPause.Image)
+                    playPause.Image = playImage;
             }
             else if (playPauseState == 1)
             {
                 graphTimer.Start();
                 playPauseState = 0;
-                playPause.Image = pauseImage;
+                using (playPause.Image)
+                    playPause.Image = pauseImage;
             }
         }
 
@@ -1589,14 +1597,19 @@ namespace MotorVelocityController_Example
             double[] temp;
             switch (modeTab.SelectedIndex)
             {
-                // Leaving tuning removes the run series, disengages the motor, and returns the
-                // axes and zoom to automatic.
+                // Leaving tuning ends a run in progress, removes the run series, disengages the
+                // motor, and returns the axes and zoom to automatic.
                 case 0: //Basic
+                    tuningflag = false;
+                    tuningGraphTimer.Stop();
+                    intervalTimer.Stop();
+                    tuningClock.Reset();
                     clearGraphPoints();
 
                     //reset pauseplay button
                     playPauseState = 0;
-                    playPause.Image = pauseImage;
+                    using (playPause.Image)
+                        playPause.Image = pauseImage;
 
                     //show pause play button
                     playPause.Visible = true;
@@ -1914,6 +1927,9 @@ namespace MotorVelocityController_Example
             catch (PhidgetException exp)
             {
                 errorBox.addMessage("Invalid Velocity: " + exp.Message);
+                tuningGraphTimer.Stop();
+                tuningClock.Reset();
+                SafeEnable(true);
                 return;
             }
 
@@ -1983,10 +1999,10 @@ namespace MotorVelocityController_Example
             run0Err.Text = "Run 0 Error";
             run0Dty.Text = "Run 0 Duty Cycle";
             run1Vel.Text = "Run 1 Velocity";
-            run0Err.Text = "Run 1 Error";
+            run1Err.Text = "Run 1 Error";
             run1Dty.Text = "Run 1 Duty Cycle";
             run2Vel.Text = "Run 2 Velocity";
-            run0Err.Text = "Run 2 Error";
+            run2Err.Text = "Run 2 Error";
             run2Dty.Text = "Run 2 Duty Cycle";
 
             FZoomLevel = 0;
@@ -2578,7 +2594,10 @@ namespace MotorVelocityController_Example
         /// <param name="info">
         /// PID_DATA object: parameters to set GUI elements.
         /// </param>
-        private void populate(PID_DATA info)
+        /// <param name="fallback">
+        /// Set when info holds the device defaults, which are not loaded again if they fail.
+        /// </param>
+        private void populate(PID_DATA info, bool fallback = false)
         {
             try
             {
@@ -2637,6 +2656,8 @@ namespace MotorVelocityController_Example
             {
                 errorBox.addMessage("Error setting parameters, loading defaults instead. " + ex.Message);
                 info = new PID_DATA(TunerMode.VELOCITY, defaults.rescaleFactor, defaults.Kp, defaults.Ki, defaults.Kd, defaults.acceleration, defaults.deadband, defaults.currentLimit, false, defaults.surgeCurrentLimit);
+                if (!fallback)
+                    populate(info, true);
             }
         }
     }

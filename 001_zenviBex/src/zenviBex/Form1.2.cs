@@ -211,8 +211,9 @@ namespace zenviBex
 						_currentDpiSmallIcon?.Dispose();
 						_currentDpiSmallIcon = small_icon;
 
-						// This reads the same stream after the small icon was built from it, so it
-						// relies on the Icon constructor leaving the stream usable.
+						// The small icon read the stream to its end: the large one reads it again
+						// from the start.
+						stream.Position = 0;
 						Icon large_icon = new Icon(stream);
 						SendMessage(this.Handle, WM_SETICON, (IntPtr)ICON_BIG, large_icon.Handle);
 						// Replace the previous large-icon handle once the window owns the new one.
@@ -375,8 +376,10 @@ namespace zenviBex
 					if (stream != null)
 					{
 						// The stream is disposed when the using block ends, while GDI+ may still
-						// need the source stream of an image made with Image.FromStream.
-						return Image.FromStream(stream);
+						// need the source stream of an image made with Image.FromStream: the image
+						// returned is a copy that does not need it.
+						using (Image image = Image.FromStream(stream))
+							return new Bitmap(image);
 					}
 				}
 			}
@@ -1260,8 +1263,10 @@ namespace zenviBex
 			{
 				int result;
 
-				// Every keystroke is parsed, so clearing the box shows the error each time. Range
-				// is not checked, so 0 or 70000 is accepted.
+				// Every keystroke is parsed; an empty box, as while a new port is typed, is left
+				// alone. Range is not checked, so 0 or 70000 is accepted.
+				if (portBox.Text.Length == 0)
+					return;
 				if (!int.TryParse(portBox.Text, out result))
 				{
 					MessageBox.Show(this, "Port must be a number", "Format Error", MessageBoxButtons.OK, MessageBoxIcon.Information);

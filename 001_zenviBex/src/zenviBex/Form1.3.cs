@@ -52,8 +52,10 @@ namespace zenviBex
             {
                 int port;
                 // Each keystroke saves the port. A non-numeric entry shows a message and leaves
-                // the file unchanged. No range check is done, so values such as 0 or 70000 are
-                // saved as given.
+                // the file unchanged; an empty box, as while a new port is typed, is left alone.
+                // No range check is done, so values such as 0 or 70000 are saved as given.
+                if (webserverPortBox.Text.Length == 0)
+                    return;
                 if (!Int32.TryParse(webserverPortBox.Text, out port))
                 {
                     MessageBox.Show(this, "Port must be a number", "Format Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -215,10 +217,12 @@ namespace zenviBex
             try
             {
                 // The row above the DataGridView's trailing new-row placeholder is taken as the
-                // one just entered, so this assumes edits only happen on the newest row. With only
-                // the placeholder present the index is -1 and nothing is created.
+                // one just entered. With only the placeholder present the index is -1, and a row
+                // that already has its dictionary was only edited (label or enabled): nothing is
+                // created.
                 int row = dictionariesTable.Rows.Count - 2; //last row seems off - since its entire purpose was to add a row..
-                if (row < 0)
+                Pconf existing;
+                if (row < 0 || getDict(dictionariesTable.Rows[row], out existing))
                     return;
 
                 int serial = 0;

@@ -994,12 +994,15 @@ namespace zenviBex
                 return;
             try
             {
-                // The properties window is modeless and stays tied to this form. Any exception
-                // while creating it is ignored, so nothing opens and no message is shown.
+                // The properties window is modeless and stays tied to this form.
                 PropertyViewer pv = new PropertyViewer(channel.phid);
                 pv.Show(this);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Error showing properties: " + ex.Message, "Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
     }
 }

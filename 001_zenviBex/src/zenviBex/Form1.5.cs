@@ -35,8 +35,10 @@ namespace zenviBex
                 PropertyViewer f = new PropertyViewer(device);
                 f.Show(this);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, "Error showing properties: " + ex.Message, "Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -575,6 +575,7 @@ namespace zenviBex
 					{
 						hkcuStartupRegKey.DeleteValue("ZenviBex");
 					}
+					hkcuStartupRegKey.Close();
 				}
 
 				// Opening HKLM for writing needs administrator rights. Without them this throws
@@ -593,6 +594,7 @@ namespace zenviBex
 							startupRegKey.SetValue("ZenviBex", correctStartupValue, RegistryValueKind.String);
 						}
 					}
+					startupRegKey.Close();
 				}
 			}
 			catch (Exception)

@@ -13,7 +13,7 @@ namespace zenviBex
         private static void ApplicationRunProc(object state)
         {
             // Keep track of number of instances running due to clicking "Run in thread"
-            Program.exampleThreads++;
+            Interlocked.Increment(ref Program.exampleThreads);
 
             // Calling .Run will create the new message loop and close the form correctly
             // once the main message loop is shut down
@@ -21,7 +21,7 @@ namespace zenviBex
             GC.Collect();
 
             // Decrease the threads used since form closed
-            Program.exampleThreads--;
+            Interlocked.Decrement(ref Program.exampleThreads);
         }
 
         // Creates a new thread and message loop for the form

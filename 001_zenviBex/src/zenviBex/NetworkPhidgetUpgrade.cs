@@ -74,10 +74,12 @@ namespace zenviBex
         }
 
         /// <summary>
-        /// Also runs when the download fails, so the UI is restored in both cases.
+        /// Also runs when the download fails, so the UI is restored and the client released in
+        /// both cases.
         /// </summary>
         private void Wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
             if (e.Error != null)
                 MessageBox.Show(this, "Error upgrading: " + e.Error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             downloadProgress.Visible = false;

@@ -60,6 +60,7 @@ namespace zenviBex
                     if (key.GetValue("ZenviBex") != null)
                         startupBox.Checked = true;
                     startupBox.Enabled = true;
+                    key.Close();
                 }
                 else
                 {
@@ -157,6 +158,7 @@ namespace zenviBex
                         if (key.GetValue("ZenviBex") != null)
                             key.DeleteValue("ZenviBex");
                     }
+                    key.Close();
                 }
             }
             catch (System.Security.SecurityException ex)
@@ -240,8 +242,11 @@ namespace zenviBex
 
         private void OptionsPane_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is cancelled and the form hidden, so the same instance keeps its state and
-            // can be shown again. OK and Cancel end up here too.
+            // Closing by the user is cancelled and the form hidden, so the same instance keeps its
+            // state and can be shown again. OK and Cancel end up here too. An application exit or
+            // a shutdown closes it.
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             e.Cancel = true;
             Hide();
         }

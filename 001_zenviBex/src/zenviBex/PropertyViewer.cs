@@ -138,10 +138,12 @@ namespace zenviBex
 
         /// <summary>
         /// On error the message is appended after the loading line; otherwise the box is cleared
-        /// and refilled.
+        /// and refilled. A window closed while loading shows nothing.
         /// </summary>
         void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (IsDisposed)
+                return;
             if (e.Error != null)
             {
                 this.propsTxtBox.AppendText("Failure: " + e.Error.Message);
