@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -157,8 +158,9 @@ namespace MotorVelocityController_Example.Tests
 					.Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.None, 0, chart.Width / 3, 50, 120) });
 				Assert.All(chart.ChartAreas, a => Assert.True(a.AxisX.ScaleView.ViewMaximum - a.AxisX.ScaleView.ViewMinimum < 1.5));
 
-				// Leaving tuning with a run's trace hidden, and during a run: the run ends there
+				// Leaving tuning with a run's trace hidden, and during a run: the run ends there, its samples undrawn
 				x.Click("tuningRun_Click");
+				Assert.True(Example.Until(() => !x.Get<ConcurrentQueue<double[]>>("GraphVelocitys").IsEmpty), "a sample of the run is queued");
 				x.Get<TabControl>("modeTab").SelectedIndex = 0;
 				Assert.False(x.Form.IsDisposed);
 				Assert.DoesNotContain(chart.Series, s => s.Name.Contains(" Run "));
@@ -167,6 +169,7 @@ namespace MotorVelocityController_Example.Tests
 				Example.Pump(1500);
 				Assert.Equal(150, x.Motor.TargetVelocity);
 				Assert.NotEmpty(chart.Series["MotorVelocity"].Points);
+				Assert.DoesNotContain(chart.Series["TargetVelocity"].Points, p => p.YValues[0] == 200);
 			}
 		}
 

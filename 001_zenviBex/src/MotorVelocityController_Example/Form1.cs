@@ -1597,13 +1597,17 @@ namespace MotorVelocityController_Example
             double[] temp;
             switch (modeTab.SelectedIndex)
             {
-                // Leaving tuning ends a run in progress, removes the run series, disengages the
-                // motor, and returns the axes and zoom to automatic.
+                // Leaving tuning ends a run in progress (its target back to zero, its queued
+                // samples dropped), removes the run series, disengages the motor, and returns the
+                // axes and zoom to automatic.
                 case 0: //Basic
                     tuningflag = false;
                     tuningGraphTimer.Stop();
                     intervalTimer.Stop();
                     tuningClock.Reset();
+                    motor.TargetVelocity = 0;
+                    while (GraphVelocitys.Count > 0)
+                        GraphVelocitys.TryDequeue(out temp);
                     clearGraphPoints();
 
                     //reset pauseplay button
