@@ -178,22 +178,20 @@ namespace ZenviBex.Tests
                 object next = h.Call("getNextDictionarySerial");
                 // An entry typed into the grid's new row.
                 int row = grid.NewRowIndex;
-                grid.CurrentCell = grid.Rows[row].Cells[0];
-                grid.BeginEdit(false);
-                grid.EditingControl.Text = "lab 0";
-                grid.EndEdit();
-                PanelHarness.Pump(100);
-                serial = (int)grid.Rows[row].Cells[1].Value;
-                Assert.Equal(next, serial);                                // the next free serial...
-                file = Path.Combine(dictDir, serial + ".dpc");
-                Assert.Empty(withDialogs(() =>                             // ...and edits reach its file
+                // Types a label into the row as a user does; returns the messages it brings up.
+                List<string> typeLabel(string text) => withDialogs(() =>
                 {
                     grid.CurrentCell = grid.Rows[row].Cells[0];
                     grid.BeginEdit(false);
-                    grid.EditingControl.Text = "lab 1";
+                    grid.EditingControl.Text = text;
                     grid.EndEdit();
                     PanelHarness.Pump(100);
-                }));
+                });
+                typeLabel("lab 0");
+                serial = (int)grid.Rows[row].Cells[1].Value;
+                Assert.Equal(next, serial);                                // the next free serial...
+                file = Path.Combine(dictDir, serial + ".dpc");
+                Assert.Empty(typeLabel("lab 1"));                          // ...and edits reach its file
                 withDialogs(() => h.Call("dictionariesTable_CellContentClick", grid, new DataGridViewCellEventArgs(3, row)), f =>
                 {
                     DataGridView entries = (DataGridView)f.Controls["entriesGrid"];

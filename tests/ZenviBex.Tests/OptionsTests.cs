@@ -33,6 +33,12 @@ namespace ZenviBex.Tests
             return File.Exists(LogFile) ? File.ReadAllLines(LogFile).Count(l => l.Contains("Logging enabled")) : 0;
         }
 
+        // The pane as a user who is no administrator sees it.
+        static void NotAdministrator(OptionsPane pane)
+        {
+            typeof(OptionsPane).GetField("IsAdmin", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pane, false);
+        }
+
         static void SetOptions(bool logs, int level, bool mdns)
         {
             Settings.Default.logsEnabled = logs;
@@ -125,7 +131,7 @@ namespace ZenviBex.Tests
             {
                 Registry.LocalMachine.CreateSubKey(RunKey).SetValue("ZenviBex", "kept");
                 OptionsPane pane = h.Get<OptionsPane>("optionsPane");
-                typeof(OptionsPane).GetField("IsAdmin", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pane, false);
+                NotAdministrator(pane);
                 Options(h, p =>
                 {
                     Assert.False(PanelHarness.Field<CheckBox>(p, "startupBox").Enabled);
@@ -186,7 +192,7 @@ namespace ZenviBex.Tests
                 if (fromOptions)
                 {
                     // The Options window's own button, for a user who is no administrator: the open window closes too.
-                    typeof(OptionsPane).GetField("IsAdmin", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(pane, false);
+                    NotAdministrator(pane);
                     Options(h, p => PanelHarness.Field<Button>(p, "getAdminRighstButton").PerformClick());
                 }
                 else
