@@ -415,8 +415,8 @@ namespace ObveVan
                 {
                     if (serviceKey == null)
                         return; // nothing to preserve
-                    // A missing Start value counts as 3, which is demand (manual) start.
-                    start = (int)serviceKey.GetValue("Start", 3);
+                    // A missing Start value counts as Manual (demand start).
+                    start = (int)serviceKey.GetValue("Start", (int)ServiceStartMode.Manual);
                 }
                 bool running;
                 // StartPending also counts as running, so a service caught mid-start is restarted
@@ -450,7 +450,7 @@ namespace ObveVan
         // mode and running state: either from the persistent pre-upgrade record
         // (upgrade scenario), or from the user's start mode selection (install
         // scenario).
-        void restoreServiceState(string name, string searchedStart)
+        void restoreServiceState(string name, string requestedStart)
         {
             // These defaults apply only when the record lacks a value. Manual needs no sc call
             // below.
@@ -484,8 +484,8 @@ namespace ObveVan
             {
                 // ServiceStart must look like "#2", a '#' followed by a ServiceStartMode number.
                 // Anything else leaves the service as sc created it.
-                if (String.IsNullOrEmpty(searchedStart) || !searchedStart.StartsWith("#") ||
-                    !int.TryParse(searchedStart.Substring(1), out start))
+                if (String.IsNullOrEmpty(requestedStart) || !requestedStart.StartsWith("#") ||
+                    !int.TryParse(requestedStart.Substring(1), out start))
                     return;
                 // On a fresh install only an Automatic service is started now.
                 running = (start == (int)ServiceStartMode.Automatic) ? 1 : 0;
