@@ -99,7 +99,7 @@ namespace MotorVelocityController_Example.Tests
 		{
 			Set("dataPoints", seconds);
 			foreach (double[] sample in samples)
-				Get<ConcurrentQueue<double[]>>("GraphVelocitys").Enqueue(sample);
+				Get<ConcurrentQueue<double[]>>("GraphVelocities").Enqueue(sample);
 			Click("graphTimer_Tick");
 			return Get<Chart>("VelocityChart");
 		}

@@ -160,7 +160,7 @@ namespace MotorVelocityController_Example.Tests
 
 				// Leaving tuning with a run's trace hidden, and during a run: the run ends there, its samples undrawn
 				x.Click("tuningRun_Click");
-				Assert.True(Example.Until(() => !x.Get<ConcurrentQueue<double[]>>("GraphVelocitys").IsEmpty), "a sample of the run is queued");
+				Assert.True(Example.Until(() => !x.Get<ConcurrentQueue<double[]>>("GraphVelocities").IsEmpty), "a sample of the run is queued");
 				x.Get<TabControl>("modeTab").SelectedIndex = 0;
 				Assert.False(x.Form.IsDisposed);
 				Assert.DoesNotContain(chart.Series, s => s.Name.Contains(" Run "));

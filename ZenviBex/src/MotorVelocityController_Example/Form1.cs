@@ -28,7 +28,7 @@ namespace MotorVelocityController_Example
         /// The queue hands samples from the velocity event to the chart timers, which drain it on
         /// the UI thread.
         /// </summary>
-        ConcurrentQueue<double[]> GraphVelocitys = new ConcurrentQueue<double[]>();
+        ConcurrentQueue<double[]> GraphVelocities = new ConcurrentQueue<double[]>();
         /// <summary>
         /// Test interval in seconds. It is -1 until the first interval has been accepted.
         /// </summary>
@@ -62,7 +62,7 @@ namespace MotorVelocityController_Example
         private bool tuningflag = false;
         private bool expectedVelocityFlag = false;
         private double lastTargetVelocity = 0;
-        private bool dontdoitbad = false;
+        private bool selectAllOnClick = false;
         private bool userInductanceFlag = false;
         /// <summary>
         /// 0 means the sandbox graph is drawing; 1 means it is paused.
@@ -146,7 +146,7 @@ namespace MotorVelocityController_Example
         private void Form1_Load(object sender, EventArgs e)
         {
             if (Environment.MachineName == "workstation.example")
-                dontdoitbad = true;
+                selectAllOnClick = true;
 
             loadQueryDialog = new loadQuery();
 
@@ -366,7 +366,7 @@ namespace MotorVelocityController_Example
                 errorBox.addMessage("Error getting device defaults: " + ex.Message);
             }
 
-            PID_DATA paramaters = null;
+            PID_DATA parameters = null;
 
             // A stored path means the user is asked whether to reload that file. OK reads it.
             // Cancel forgets the path for this session.
@@ -387,7 +387,7 @@ namespace MotorVelocityController_Example
                         using (StreamReader sr = new StreamReader(fs))
                         {
                             fileContent = sr.ReadToEnd();
-                            paramaters = JsonConvert.DeserializeObject<PID_DATA>(fileContent);
+                            parameters = JsonConvert.DeserializeObject<PID_DATA>(fileContent);
                         }
                     }
                     catch (Exception ex)
@@ -411,7 +411,7 @@ namespace MotorVelocityController_Example
             // chosen, or the file failed to read.
             if (Properties.Settings.Default.lastMotorData == string.Empty)
             {
-                paramaters = new PID_DATA(TunerMode.VELOCITY, defaults.rescaleFactor, defaults.Kp, defaults.Ki, defaults.Kd, defaults.acceleration, defaults.deadband, defaults.currentLimit, false, defaults.surgeCurrentLimit);
+                parameters = new PID_DATA(TunerMode.VELOCITY, defaults.rescaleFactor, defaults.Kp, defaults.Ki, defaults.Kd, defaults.acceleration, defaults.deadband, defaults.currentLimit, false, defaults.surgeCurrentLimit);
             }
 
             // Asks for data at the fastest rate the device allows, to give the graph the most
@@ -486,7 +486,7 @@ namespace MotorVelocityController_Example
 
             // Fills the controls; the gains, acceleration and deadband are only sent to the device
             // by Enter, Engage or a test run.
-            populate(paramaters);
+            populate(parameters);
 
             // NaN returns the X axis maximum to automatic scaling after a tuning maximum may have
             // been set.
@@ -531,7 +531,7 @@ namespace MotorVelocityController_Example
         private void motor_error(object sender, Phidget22.Events.ErrorEventArgs e)
         {
             errorBox.addMessage("Error " + e.Code + ": " + e.Description);
-            if ((int)e.Code == (int)Phidget22.ErrorEventCode.MotorNotEngaged)
+            if (e.Code == Phidget22.ErrorEventCode.MotorNotEngaged)
             {
                 setEngaged.Text = "Engage Motor";
             }
@@ -539,7 +539,7 @@ namespace MotorVelocityController_Example
             // A bad inductance reading closes the channel and locks the controls.
             // userInductanceFlag makes the inductance Enter or Set reopen the channel instead of
             // writing the value directly.
-            if ((int)e.Code == (int)Phidget22.ErrorEventCode.BadInductanceMeasurement)
+            if (e.Code == Phidget22.ErrorEventCode.BadInductanceMeasurement)
             {
                 velocityBox.Enabled = false;
                 controlParametersBox.Enabled = false;
@@ -624,7 +624,7 @@ namespace MotorVelocityController_Example
                 // [seconds, measured velocity, target velocity, duty cycle] otherwise. Index 3
                 // therefore means a different quantity depending on the flag.
                 double[] values;
-                while (GraphVelocitys.TryDequeue(out values))
+                while (GraphVelocities.TryDequeue(out values))
                 {
                     VelocityChart.Series["MotorVelocity"].Points.AddXY(values[0], values[1]);
 
@@ -712,18 +712,18 @@ namespace MotorVelocityController_Example
                 {
                     // The time value is in seconds; for example, 2350 ms becomes 2.35.
                     if (expectedVelocityFlag)
-                        GraphVelocitys.Enqueue(new double[] { exampleTimer.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.ExpectedVelocity, motor.DutyCycle });
+                        GraphVelocities.Enqueue(new double[] { exampleTimer.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.ExpectedVelocity, motor.DutyCycle });
                     else
-                        GraphVelocitys.Enqueue(new double[] { exampleTimer.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.DutyCycle });
+                        GraphVelocities.Enqueue(new double[] { exampleTimer.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.DutyCycle });
                 }
                 else if (appMode == Mode.TUNE && tuningflag == true)
                 {
                     // In tuning mode, samples are queued only while a run is active and are timed
                     // by tuningClock. Each run therefore starts near 0, so runs can be overlaid.
                     if (expectedVelocityFlag)
-                        GraphVelocitys.Enqueue(new double[] { tuningClock.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.ExpectedVelocity, motor.DutyCycle });
+                        GraphVelocities.Enqueue(new double[] { tuningClock.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.ExpectedVelocity, motor.DutyCycle });
                     else
-                        GraphVelocitys.Enqueue(new double[] { tuningClock.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.DutyCycle });
+                        GraphVelocities.Enqueue(new double[] { tuningClock.ElapsedMilliseconds / 1000d, e.Velocity, motor.TargetVelocity, motor.DutyCycle });
                 }
 
             }
@@ -757,7 +757,7 @@ namespace MotorVelocityController_Example
             try
             {
                 Axis velocityXAxis = chart.ChartAreas[0].AxisX;
-                Axis seriesXAxis = chart.ChartAreas[1].AxisX;
+                Axis errorXAxis = chart.ChartAreas[1].AxisX;
                 Axis dutyCycleXAxis = chart.ChartAreas[2].AxisX;
 
                 double currentMinimum = velocityXAxis.ScaleView.ViewMinimum;
@@ -778,7 +778,7 @@ namespace MotorVelocityController_Example
                     {
                         FZoomLevel = 0;
                         velocityXAxis.ScaleView.ZoomReset();
-                        seriesXAxis.ScaleView.ZoomReset();
+                        errorXAxis.ScaleView.ZoomReset();
                         dutyCycleXAxis.ScaleView.ZoomReset();
                     }
                     else
@@ -791,7 +791,7 @@ namespace MotorVelocityController_Example
                         // All three chart areas get the same range, so velocity, error and duty
                         // stay aligned in time.
                         velocityXAxis.ScaleView.Zoom(zoomMin, zoomMax);
-                        seriesXAxis.ScaleView.Zoom(zoomMin, zoomMax);
+                        errorXAxis.ScaleView.Zoom(zoomMin, zoomMax);
                         dutyCycleXAxis.ScaleView.Zoom(zoomMin, zoomMax);
                     }
                 }
@@ -801,7 +801,7 @@ namespace MotorVelocityController_Example
                     double zoomMax = Math.Min(centerPoint + size / CZoomScale, velocityXAxis.Maximum);
 
                     velocityXAxis.ScaleView.Zoom(zoomMin, zoomMax);
-                    seriesXAxis.ScaleView.Zoom(zoomMin, zoomMax);
+                    errorXAxis.ScaleView.Zoom(zoomMin, zoomMax);
                     dutyCycleXAxis.ScaleView.Zoom(zoomMin, zoomMax);
                     FZoomLevel++;
                 }
@@ -809,7 +809,7 @@ namespace MotorVelocityController_Example
                 if (FZoomLevel == 0 && e.Delta < 0)
                 {
                     velocityXAxis.ScaleView.ZoomReset();
-                    seriesXAxis.ScaleView.ZoomReset();
+                    errorXAxis.ScaleView.ZoomReset();
                     dutyCycleXAxis.ScaleView.ZoomReset();
                 }
             }
@@ -1149,9 +1149,7 @@ namespace MotorVelocityController_Example
 
             if (result == DialogResult.OK)
             {
-                double resc = rescaleHelper.rescaleFactor;
-
-                rescaleText.Text = resc.ToString();
+                rescaleText.Text = rescaleHelper.rescaleFactor.ToString();
 
                 updateRescaleFactor();
                 ChangeColor(rescaleText, "green");
@@ -1574,7 +1572,7 @@ namespace MotorVelocityController_Example
 
         private void textFieldSelectAll(Object sender, EventArgs e)
         {
-            if (dontdoitbad == true)
+            if (selectAllOnClick == true)
             {
                 ((TextBox)sender).SelectAll();
             }
@@ -1606,8 +1604,8 @@ namespace MotorVelocityController_Example
                     intervalTimer.Stop();
                     tuningClock.Reset();
                     motor.TargetVelocity = 0;
-                    while (GraphVelocitys.Count > 0)
-                        GraphVelocitys.TryDequeue(out temp);
+                    while (GraphVelocities.Count > 0)
+                        GraphVelocities.TryDequeue(out temp);
                     clearGraphPoints();
 
                     //reset pauseplay button
@@ -1708,8 +1706,8 @@ namespace MotorVelocityController_Example
 
                     // Drops samples queued under the sandbox clock, so they are not drawn as part
                     // of a run.
-                    while (GraphVelocitys.Count > 0)
-                        GraphVelocitys.TryDequeue(out temp);
+                    while (GraphVelocities.Count > 0)
+                        GraphVelocities.TryDequeue(out temp);
 
                     velocityUpdateTimer.Start();
                     break;
@@ -1819,8 +1817,8 @@ namespace MotorVelocityController_Example
             tuneVelocityTxt.Enabled = false;
 
             double[] temp;
-            while (GraphVelocitys.Count > 0)
-                GraphVelocitys.TryDequeue(out temp);
+            while (GraphVelocities.Count > 0)
+                GraphVelocities.TryDequeue(out temp);
 
             VelocityChart.Series["ExpectedVelocity"].Points.Clear();
             VelocityChart.Series["TargetVelocity"].Points.Clear();
@@ -2081,7 +2079,7 @@ namespace MotorVelocityController_Example
                 Suspend();
 
                 double[] values;
-                while (GraphVelocitys.TryDequeue(out values))
+                while (GraphVelocities.TryDequeue(out values))
                 {
 
                     // Runs 1 to 3 write to the series at instanceIndex - 1. From the fourth run
@@ -2437,7 +2435,7 @@ namespace MotorVelocityController_Example
         /// </summary>
         private void saveToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int mode = (int)TunerMode.VELOCITY;
+            TunerMode mode = TunerMode.VELOCITY;
             double rescaleFactor = double.Parse(rescaleText.Text);
             double kp = double.Parse(kpText.Text);
             double ki = double.Parse(kiText.Text);
@@ -2449,7 +2447,7 @@ namespace MotorVelocityController_Example
 
             // The checkbox state is stored as useHallSensor, and populate restores it into the
             // same checkbox, so a save and load round trip keeps the box state.
-            string serializedData = JsonConvert.SerializeObject(new PID_DATA((TunerMode)mode, rescaleFactor, kp, ki, kd, acceleration, deadband, currentLimit, hallSensorBox.Checked, surgeLimit));
+            string serializedData = JsonConvert.SerializeObject(new PID_DATA(mode, rescaleFactor, kp, ki, kd, acceleration, deadband, currentLimit, hallSensorBox.Checked, surgeLimit));
 
 
             Stream fileStream;
