@@ -26,9 +26,9 @@ namespace zenviBex
         {
             InitializeComponent();
 
-            WindowsPrincipal pricipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+            WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
             // Checked once. A non-elevated administrator under UAC reports false here.
-            IsAdmin = pricipal.IsInRole(WindowsBuiltInRole.Administrator);
+            IsAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
 
         }
 
@@ -43,8 +43,8 @@ namespace zenviBex
         private CheckBox listRemotePhidgetsChk;
         private ComboBox loggingLevelCombo;
         private Label label1;
-        private Button getAdminRighstButton;
-        private CheckBox checkForupdatesChk;
+        private Button getAdminRightsButton;
+        private CheckBox checkForUpdatesChk;
         private CheckBox expandRemoteServersChk;
 
         private void OptionsPane_Load(object sender, EventArgs e)
@@ -92,14 +92,14 @@ namespace zenviBex
             //Admin rights
             if (IsAdmin)
             {
-                getAdminRighstButton.Visible = false;
+                getAdminRightsButton.Visible = false;
             }
             else
             {
                 // The shield is only drawn on a system-styled button, and reading Handle creates
                 // the handle if needed. An lParam of 1 shows the shield.
-                getAdminRighstButton.FlatStyle = FlatStyle.System;
-                SendMessage(new HandleRef(getAdminRighstButton, getAdminRighstButton.Handle), BCM_SETSHIELD, new IntPtr(0), new IntPtr((uint)1));
+                getAdminRightsButton.FlatStyle = FlatStyle.System;
+                SendMessage(new HandleRef(getAdminRightsButton, getAdminRightsButton.Handle), BCM_SETSHIELD, new IntPtr(0), new IntPtr(1));
                 // Changing the Run key under HKLM needs admin rights, so a non-admin can only view
                 // the setting.
                 startupBox.Enabled = false;
@@ -119,7 +119,7 @@ namespace zenviBex
             listRemotePhidgetsChk.Checked = Properties.Settings.Default.enableMdns;
 
             //Check for updates
-            checkForupdatesChk.Checked = Properties.Settings.Default.checkForUpdates;
+            checkForUpdatesChk.Checked = Properties.Settings.Default.checkForUpdates;
 
             //Auto expand remote servers
             expandRemoteServersChk.Checked = Properties.Settings.Default.expandServers;
@@ -150,7 +150,7 @@ namespace zenviBex
                         if (key.GetValue("ZenviBex") == null)
                         {
                             string currentPath = Assembly.GetExecutingAssembly().Location;
-                            key.SetValue("ZenviBex", "\"" + currentPath + "\" " + 4, RegistryValueKind.String);
+                            key.SetValue("ZenviBex", "\"" + currentPath + "\" " + (int)Form1.startupState.StartMinimized, RegistryValueKind.String);
                         }
                     }
                     else
@@ -230,7 +230,7 @@ namespace zenviBex
             Properties.Settings.Default.enableMdns = listRemotePhidgetsChk.Checked;
             Properties.Settings.Default.expandServers = expandRemoteServersChk.Checked;
             Properties.Settings.Default.logsEnabled = enableLogsCheck.Checked;
-            Properties.Settings.Default.checkForUpdates = checkForupdatesChk.Checked;
+            Properties.Settings.Default.checkForUpdates = checkForUpdatesChk.Checked;
             Properties.Settings.Default.Save();
             Close();
         }
@@ -251,7 +251,7 @@ namespace zenviBex
             Hide();
         }
 
-        private void getAdminRighstButton_Click(object sender, EventArgs e)
+        private void getAdminRightsButton_Click(object sender, EventArgs e)
         {
             if(IsAdmin)
                 return;
@@ -303,8 +303,8 @@ namespace zenviBex
             this.listRemotePhidgetsChk = new CheckBox();
             this.loggingLevelCombo = new ComboBox();
             this.label1 = new Label();
-            this.getAdminRighstButton = new Button();
-            this.checkForupdatesChk = new CheckBox();
+            this.getAdminRightsButton = new Button();
+            this.checkForUpdatesChk = new CheckBox();
             this.expandRemoteServersChk = new CheckBox();
             this.SuspendLayout();
             // 
@@ -381,25 +381,25 @@ namespace zenviBex
             this.label1.TabIndex = 32;
             this.label1.Text = "Level:";
             // 
-            // getAdminRighstButton
+            // getAdminRightsButton
             // 
-            this.getAdminRighstButton.Location = new Point(246, 8);
-            this.getAdminRighstButton.Name = "getAdminRighstButton";
-            this.getAdminRighstButton.Size = new Size(79, 23);
-            this.getAdminRighstButton.TabIndex = 33;
-            this.getAdminRighstButton.Text = "Change...";
-            this.getAdminRighstButton.UseVisualStyleBackColor = true;
-            this.getAdminRighstButton.Click += new EventHandler(this.getAdminRighstButton_Click);
+            this.getAdminRightsButton.Location = new Point(246, 8);
+            this.getAdminRightsButton.Name = "getAdminRightsButton";
+            this.getAdminRightsButton.Size = new Size(79, 23);
+            this.getAdminRightsButton.TabIndex = 33;
+            this.getAdminRightsButton.Text = "Change...";
+            this.getAdminRightsButton.UseVisualStyleBackColor = true;
+            this.getAdminRightsButton.Click += new EventHandler(this.getAdminRightsButton_Click);
             // 
-            // checkForupdatesChk
+            // checkForUpdatesChk
             // 
-            this.checkForupdatesChk.AutoSize = true;
-            this.checkForupdatesChk.Location = new Point(12, 81);
-            this.checkForupdatesChk.Name = "checkForupdatesChk";
-            this.checkForupdatesChk.Size = new Size(115, 17);
-            this.checkForupdatesChk.TabIndex = 34;
-            this.checkForupdatesChk.Text = "Check for Updates";
-            this.checkForupdatesChk.UseVisualStyleBackColor = true;
+            this.checkForUpdatesChk.AutoSize = true;
+            this.checkForUpdatesChk.Location = new Point(12, 81);
+            this.checkForUpdatesChk.Name = "checkForUpdatesChk";
+            this.checkForUpdatesChk.Size = new Size(115, 17);
+            this.checkForUpdatesChk.TabIndex = 34;
+            this.checkForUpdatesChk.Text = "Check for Updates";
+            this.checkForUpdatesChk.UseVisualStyleBackColor = true;
             // 
             // expandRemoteServersChk
             // 
@@ -419,8 +419,8 @@ namespace zenviBex
             this.CancelButton = this.cancelBtn;
             this.ClientSize = new Size(340, 124);
             this.Controls.Add(this.expandRemoteServersChk);
-            this.Controls.Add(this.checkForupdatesChk);
-            this.Controls.Add(this.getAdminRighstButton);
+            this.Controls.Add(this.checkForUpdatesChk);
+            this.Controls.Add(this.getAdminRightsButton);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.loggingLevelCombo);
             this.Controls.Add(this.listRemotePhidgetsChk);

@@ -131,8 +131,8 @@ namespace zenviBex.ServerDictionary
                 if (_hostname == null) { 
                     // Only a peer of the form host:port is resolved; any other shape, such as an
                     // IPv6 address with several colons, is shown unchanged.
-                    var property = peer.Split(':');
-                    if (property.Length != 2)
+                    var parts = peer.Split(':');
+                    if (parts.Length != 2)
                     {
                         _hostname = peer;
                         return _hostname;
@@ -143,19 +143,19 @@ namespace zenviBex.ServerDictionary
                     {
                         // This lookup blocks the calling thread, so the first read on the UI
                         // thread can stall the display.
-                        var host = Dns.GetHostEntry(property[0]);
+                        var host = Dns.GetHostEntry(parts[0]);
                         if (host.HostName.Length > 0)
                         {
                             _hostname = host.HostName;
                         }
                         else
                         {
-                            _hostname = property[0];
+                            _hostname = parts[0];
                         }
                     }
                     catch
                     {
-                        _hostname = property[0];
+                        _hostname = parts[0];
                     }
                 }
                 return _hostname;
@@ -168,14 +168,14 @@ namespace zenviBex.ServerDictionary
                 // Division stops at TB, so larger counts stay in TB with values of 1024 or more.
                 string[] Suffix = { "B", "KB", "MB", "GB", "TB" };
                 int i;
-                UInt64 dblSByte = ioin;
+                UInt64 size = ioin;
 
                 // Integer division truncates each step, so the "0.##" format never shows decimals:
                 // 1536 bytes becomes 1 KB, not 1.5 KB.
-                for (i = 0; dblSByte >= 1024 && i < Suffix.Length - 1; i++, dblSByte /= 1024)
+                for (i = 0; size >= 1024 && i < Suffix.Length - 1; i++, size /= 1024)
                 { }
 
-                return String.Format("{0:0.##} {1}", dblSByte, Suffix[i]);
+                return String.Format("{0:0.##} {1}", size, Suffix[i]);
             }
         }
         public string iooutstr
@@ -184,12 +184,12 @@ namespace zenviBex.ServerDictionary
             {
                 string[] Suffix = { "B", "KB", "MB", "GB", "TB" };
                 int i;
-                UInt64 dblSByte = ioout;
+                UInt64 size = ioout;
 
-                for (i = 0; dblSByte >= 1024 && i < Suffix.Length - 1; i++, dblSByte /= 1024)
+                for (i = 0; size >= 1024 && i < Suffix.Length - 1; i++, size /= 1024)
                 { }
 
-                return String.Format("{0:0.##} {1}", dblSByte, Suffix[i]);
+                return String.Format("{0:0.##} {1}", size, Suffix[i]);
             }
         }
     }
