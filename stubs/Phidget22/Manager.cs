@@ -1,5 +1,5 @@
-// Stand-in for the hardware maker's device library (namespace Phidget22): the device manager (named ZenviBex
-// here), Net (server discovery) and Log.
+// Stand-in for the hardware maker's device library (namespace Phidget22): the device Manager, Net (server
+// discovery) and Log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,11 +10,11 @@ using Phidget22.Events;
 namespace Phidget22
 {
     /// <summary>Reports every channel that attaches or detaches, local or on a connected server.</summary>
-    public class ZenviBex
+    public class Manager
     {
         internal SynchronizationContext ctx;
 
-        public ZenviBex()
+        public Manager()
         {
             ctx = SynchronizationContext.Current;
         }

@@ -11,7 +11,7 @@ namespace Phidget22
     internal static class Sim
     {
         internal static readonly object L = new object();
-        internal static readonly List<ZenviBex> Managers = new List<ZenviBex>();
+        internal static readonly List<Manager> Managers = new List<Manager>();
         internal static readonly List<Phidget> Opened = new List<Phidget>();
         internal static readonly Dictionary<string, string> Passwords = new Dictionary<string, string>();
         static readonly List<Timer> timers = new List<Timer>();
@@ -145,10 +145,10 @@ namespace Phidget22
             }
             d.Live = o;
             Log.Lib(LogLevel.Info, d.Server == null ? "phidget22" : "phidget22net", "Attach: " + o);
-            foreach (ZenviBex m in Managers)
+            foreach (Manager m in Managers)
                 foreach (Phidget ch in o.channels)
                 {
-                    ZenviBex mm = m;
+                    Manager mm = m;
                     Phidget cc = ch;
                     Post(m.ctx, () => mm.OnAttach(cc));
                 }
@@ -165,16 +165,16 @@ namespace Phidget22
             foreach (Phidget ch in o.channels)
                 ch.attached = false;
             Log.Lib(LogLevel.Info, d.Server == null ? "phidget22" : "phidget22net", "Detach: " + o);
-            foreach (ZenviBex m in Managers)
+            foreach (Manager m in Managers)
                 foreach (Phidget ch in o.channels)
                 {
-                    ZenviBex mm = m;
+                    Manager mm = m;
                     Phidget cc = ch;
                     Post(m.ctx, () => mm.OnDetach(cc));
                 }
         }
 
-        internal static void OpenManager(ZenviBex m)
+        internal static void OpenManager(Manager m)
         {
             lock (L)
             {

@@ -35,7 +35,7 @@ namespace ZenviBex.Tests
             var devices = new List<Phidget22.Phidget>();
             // The manager is made on the UI thread, as the panel makes it, so its events come through Pump.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var man = new Phidget22.ZenviBex();
+            var man = new Phidget22.Manager();
             man.Attach += (s, e) => { lock (devices) devices.Add(e.Channel.Parent); };
             man.Open();
             try

@@ -182,7 +182,7 @@ namespace ZenviBex.Tests
                 Form.Close();
             Form.Dispose();
             // Mono's Application.Exit disposes the window without FormClosed, which closes the manager.
-            Phidget22.ZenviBex man = Get<Phidget22.ZenviBex>("man");
+            Phidget22.Manager man = Get<Phidget22.Manager>("man");
             if (man != null)
                 man.Close();
             // Lets the application exit that closing asks for finish here, not in the next test.
