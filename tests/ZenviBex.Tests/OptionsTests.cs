@@ -65,7 +65,7 @@ namespace ZenviBex.Tests
                     Check(p, "enableLogsCheck", true);
                     PanelHarness.Field<ComboBox>(p, "loggingLevelCombo").SelectedValue = LogLevel.Debug;
                     Check(p, "listRemotePhidgetsChk", false);
-                    Check(p, "checkForupdatesChk", false);
+                    Check(p, "checkForUpdatesChk", false);
                     Check(p, "expandRemoteServersChk", false);
                     PanelHarness.Field<Button>(p, "okBtn").PerformClick();
                 });
@@ -135,7 +135,7 @@ namespace ZenviBex.Tests
                 Options(h, p =>
                 {
                     Assert.False(PanelHarness.Field<CheckBox>(p, "startupBox").Enabled);
-                    Assert.True(PanelHarness.Field<Button>(p, "getAdminRighstButton").Visible);
+                    Assert.True(PanelHarness.Field<Button>(p, "getAdminRightsButton").Visible);
                     PanelHarness.Field<Button>(p, "okBtn").PerformClick();
                 });
                 Assert.Equal("kept", Registry.LocalMachine.OpenSubKey(RunKey).GetValue("ZenviBex"));
@@ -193,10 +193,10 @@ namespace ZenviBex.Tests
                 {
                     // The Options window's own button, for a user who is no administrator: the open window closes too.
                     NotAdministrator(pane);
-                    Options(h, p => PanelHarness.Field<Button>(p, "getAdminRighstButton").PerformClick());
+                    Options(h, p => PanelHarness.Field<Button>(p, "getAdminRightsButton").PerformClick());
                 }
                 else
-                    h.Click("getAdminRighstButton_Click");
+                    h.Click("getAdminRightsButton_Click");
                 Assert.True(PanelHarness.Pump(10000, () => h.Form.IsDisposed && (!fromOptions || pane.IsDisposed)));
             }
         }

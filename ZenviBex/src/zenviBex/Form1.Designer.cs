@@ -75,7 +75,7 @@ namespace zenviBex
 			this.panel2 = new System.Windows.Forms.Panel();
 			this.restartButton = new System.Windows.Forms.Button();
 			this.startStopButton = new System.Windows.Forms.Button();
-			this.getAdminRighstButton = new System.Windows.Forms.Button();
+			this.getAdminRightsButton = new System.Windows.Forms.Button();
 			this.devicesTab = new System.Windows.Forms.TabPage();
 			this.devicesTable = new BrightIdeasSoftware.TreeListView();
 			this.nameColumn = ((BrightIdeasSoftware.OLVColumn)(new BrightIdeasSoftware.OLVColumn()));
@@ -602,7 +602,7 @@ namespace zenviBex
 			// 
 			this.panel2.Controls.Add(this.restartButton);
 			this.panel2.Controls.Add(this.startStopButton);
-			this.panel2.Controls.Add(this.getAdminRighstButton);
+			this.panel2.Controls.Add(this.getAdminRightsButton);
 			this.panel2.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.panel2.Location = new System.Drawing.Point(3, 465);
 			this.panel2.Name = "panel2";
@@ -629,16 +629,16 @@ namespace zenviBex
 			this.startStopButton.Text = "Start";
 			this.startStopButton.Click += new System.EventHandler(this.startButton_Click);
 			// 
-			// getAdminRighstButton
+			// getAdminRightsButton
 			// 
-			this.getAdminRighstButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.getAdminRighstButton.Location = new System.Drawing.Point(3, 4);
-			this.getAdminRighstButton.Name = "getAdminRighstButton";
-			this.getAdminRighstButton.Size = new System.Drawing.Size(110, 23);
-			this.getAdminRighstButton.TabIndex = 0;
-			this.getAdminRighstButton.Text = "Make Changes";
-			this.getAdminRighstButton.UseVisualStyleBackColor = true;
-			this.getAdminRighstButton.Click += new System.EventHandler(this.getAdminRighstButton_Click);
+			this.getAdminRightsButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.getAdminRightsButton.Location = new System.Drawing.Point(3, 4);
+			this.getAdminRightsButton.Name = "getAdminRightsButton";
+			this.getAdminRightsButton.Size = new System.Drawing.Size(110, 23);
+			this.getAdminRightsButton.TabIndex = 0;
+			this.getAdminRightsButton.Text = "Make Changes";
+			this.getAdminRightsButton.UseVisualStyleBackColor = true;
+			this.getAdminRightsButton.Click += new System.EventHandler(this.getAdminRightsButton_Click);
 			// 
 			// devicesTab
 			// 
@@ -1522,7 +1522,7 @@ namespace zenviBex
 		private System.Windows.Forms.Panel panel2;
 		private System.Windows.Forms.Button restartButton;
 		private System.Windows.Forms.Button startStopButton;
-		private System.Windows.Forms.Button getAdminRighstButton;
+		private System.Windows.Forms.Button getAdminRightsButton;
 		private System.Windows.Forms.TabPage devicesTab;
 		private BrightIdeasSoftware.TreeListView devicesTable;
 		private BrightIdeasSoftware.OLVColumn nameColumn;

@@ -53,20 +53,20 @@ namespace zenviBex
                     foreach (string page in pages)
                     {
                         // Create a ToolStripMenuItem for this product site.
-                        ToolStripMenuItem item2 = new ToolStripMenuItem(page + " Documentation");
+                        ToolStripMenuItem pageItem = new ToolStripMenuItem(page + " Documentation");
 
                         // Add a Click event handler to the ToolStripMenuItem.
-                        item2.Click += new EventHandler(this.productPageLink_Click);
+                        pageItem.Click += new EventHandler(this.productPageLink_Click);
 
                         // The tag is a relative path that productPageLink_Click resolves.
                         // "Dictionary" points at the dictionary page instead of a product page.
                         if (page == "Dictionary")
-                            item2.Tag = "docs/Phidget_Dictionary";
+                            pageItem.Tag = "docs/Phidget_Dictionary";
                         else
-                            item2.Tag = "products/details/" + page;
+                            pageItem.Tag = "products/details/" + page;
 
                         // Add the new ToolStripMenuItem to the end of the menu.
-                        this.productHelpDropDown.DropDownItems.Add(item2);
+                        this.productHelpDropDown.DropDownItems.Add(pageItem);
                     }
                     this.productHelpDropDown.Enabled = true;
                 }
@@ -270,7 +270,7 @@ namespace zenviBex
                     args.Add("-s");
                     // The server name is wrapped in quotes with inner quotes backslash-escaped, so
                     // a name containing spaces reaches the calibrator as one argument.
-                    args.Add("\"" + dev.serverName.ToString().Replace("\"", "\\\"") + "\"");
+                    args.Add("\"" + dev.serverName.Replace("\"", "\\\"") + "\"");
                 }
                 string parms = String.Join(" ", args.ToArray());
                 Process Run = new Process();
@@ -322,7 +322,7 @@ namespace zenviBex
             try
             {
                 upgradeWaitDialog = new UpgradeProgressDialog(downgrade ? UpgradeProgressDialog.FirmwareChangeMode.DOWNGRADE : UpgradeProgressDialog.FirmwareChangeMode.UPGRADE);
-                upgradeWaitDialog.Owner = this as Form;
+                upgradeWaitDialog.Owner = this;
 
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.DoWork += new DoWorkEventHandler(firmwareUpgradeWorker_DoWork);
@@ -404,7 +404,7 @@ namespace zenviBex
                 byte[] fwdata = File.ReadAllBytes(fn);
 
                 upgradeWaitDialog = new UpgradeProgressDialog(UpgradeProgressDialog.FirmwareChangeMode.UPGRADE);
-                upgradeWaitDialog.Owner = this as Form;
+                upgradeWaitDialog.Owner = this;
 
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.DoWork += new DoWorkEventHandler(firmwareUpgradeWorker_DoWork);
@@ -946,12 +946,12 @@ namespace zenviBex
                         // written.
                         Thread.Sleep(1000);
 
-                        int speed2;
-                        speed2 = och.ch.HubPortSpeed;
+                        int actualSpeed;
+                        actualSpeed = och.ch.HubPortSpeed;
                         // A requested speed of 0 is never reported as a failure, so whatever speed
                         // the device picks in that case is shown as success; any other mismatch
                         // means the device did not settle on the requested speed.
-                        if (spd.vintSpeed != speed2 && spd.vintSpeed != 0)
+                        if (spd.vintSpeed != actualSpeed && spd.vintSpeed != 0)
                         {
                             String txt = "The SetSpeed command was sent successfully, but the device was not able to establish communications at that speed. " +
                                 Environment.NewLine + Environment.NewLine +

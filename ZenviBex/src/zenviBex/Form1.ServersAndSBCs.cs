@@ -56,7 +56,7 @@ namespace zenviBex
         {
             // Only the local computer's hubs are polled; remote computers are skipped, and if no
             // local entry exists the tick does nothing.
-            _Phidget_ListItem localhost = attachedPhidgets.Where(c => c is _Computer && !((_Computer)c).IsRemote).FirstOrDefault();
+            _Phidget_ListItem localhost = attachedPhidgets.Where(c => c is _Computer && !c.IsRemote).FirstOrDefault();
             if (localhost == null)
                 return;
 
@@ -85,8 +85,8 @@ namespace zenviBex
                                 Hub hub = (Hub)((_Channel)hubphid).phid;
                                 if (hub.Attached)
                                 {
-                                    powered = hub.GetPortPower((int)p.index);
-                                    portMode = hub.GetPortMode((int)p.index);
+                                    powered = hub.GetPortPower(p.index);
+                                    portMode = hub.GetPortMode(p.index);
                                 }
                             }
 

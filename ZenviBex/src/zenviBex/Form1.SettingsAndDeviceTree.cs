@@ -479,7 +479,7 @@ namespace zenviBex
                 Properties.Settings.Default.Save();
         }
 
-        private void Form1_FormClosed(object sender, FormClosedEventArgs ee)
+        private void Form1_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Background threads are aborted so they cannot keep the process alive or touch the
             // form after it closes.
@@ -822,7 +822,7 @@ namespace zenviBex
             try
             {
                 Log.WriteLine(LogLevel.Debug, "ControlPanel", "Updating tree..");
-                ((ObjectListView)devicesTable).RefreshObjects(itemsToUpdate);
+                devicesTable.RefreshObjects(itemsToUpdate);
                 while (itemsToExpandCollapse.Count > 0)
                 {
                     KeyValuePair<ExpandCollapse, _Phidget_ListItem> item = itemsToExpandCollapse.First.Value;

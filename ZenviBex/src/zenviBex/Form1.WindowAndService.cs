@@ -297,8 +297,7 @@ namespace zenviBex
 			statusStrip1.ImageScalingSize = finalImageScalingSize;
 
 			// Rescale ObjectListView columns BEFORE loading images
-			float dpiScale = DpiHelper.DeviceDpi(this) / 96.0f;
-			RescaleDevicesTableColumns(dpiScale);
+			RescaleDevicesTableColumns(DpiHelper.DeviceDpi(this) / 96.0f);
 
 			// Update ObjectListView image list with new DPI
 			UpdateTreeListViewImageList();
@@ -688,7 +687,7 @@ namespace zenviBex
 
 		private void devicesTable_DpiChangedAfterParent(object sender, EventArgs e)
 		{
-			((ObjectListView)this.devicesTable).RebuildColumns();
+			this.devicesTable.RebuildColumns();
 		}
 
 		private void sbcTable_DpiChangedAfterParent(object sender, EventArgs e)
@@ -833,7 +832,7 @@ namespace zenviBex
 		// Invoked on the UI thread by the status thread. Refreshes the service
 		// controller and updates the status label, the Start/Stop button, and the
 		// startup-type combo.
-		public void RemoteUpdateFunc2()
+		public void updateServiceStatus()
 		{
 			try
 			{
@@ -899,7 +898,7 @@ namespace zenviBex
 			{
 				// Invoke blocks until the UI thread runs the update, so polls never pile up. It
 				// throws once the form's handle is gone.
-				this.Invoke(new UpdateHandler(RemoteUpdateFunc2));
+				this.Invoke(new UpdateHandler(updateServiceStatus));
 
 				Thread.Sleep(1000);
 			}

@@ -182,13 +182,13 @@ namespace zenviBex
 				dictEnableChk.Enabled = true;
 				nsMonitoringControlDictChk.Enabled = true;
 				dictionariesTable.Enabled = true;
-				getAdminRighstButton.Visible = false;
+				getAdminRightsButton.Visible = false;
 			}
 			else // Change them to look like UAC
 			{
 				// The UAC shield from BCM_SETSHIELD only draws on buttons with FlatStyle.System.
-				getAdminRighstButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-				SendMessage(new HandleRef(getAdminRighstButton, getAdminRighstButton.Handle), BCM_SETSHIELD, new IntPtr(0), new IntPtr(1));
+				getAdminRightsButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+				SendMessage(new HandleRef(getAdminRightsButton, getAdminRightsButton.Handle), BCM_SETSHIELD, new IntPtr(0), new IntPtr(1));
 
 				startStopButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 				SendMessage(new HandleRef(startStopButton, startStopButton.Handle), BCM_SETSHIELD, new IntPtr(0), new IntPtr(1));
@@ -285,7 +285,7 @@ namespace zenviBex
 					Phidget22.Log.Enable((LogLevel)Properties.Settings.Default.logsLevel, logsPath.FullName + @"\ZenviBex.log");
 					Phidget22.Log.AddSource("ControlPanel", (LogLevel)Properties.Settings.Default.logsLevel);
 
-					if (Properties.Settings.Default.logsLevel == 5)
+					if (Properties.Settings.Default.logsLevel == (int)LogLevel.Debug)
 						Phidget22.Log.SetSourceLevel("phidget22net", LogLevel.Debug);
 
 					//Add full control for Everyone in logs folder for Secure Delete to work
@@ -323,7 +323,7 @@ namespace zenviBex
 				this.devicesTable.ColumnVisibilityChanged += new EventHandler<BrightIdeasSoftware.ColumnVisibilityChangedEventArgs>(devicesTable_ColumnVisibilityChanged);
 
 				//Now that we're finished all our setup code, initialize the list with all the devices connected
-				man = new ZenviBex();
+				man = new Manager();
 				man.Attach += new Phidget22.Events.ManagerAttachEventHandler(man_Attach);
 				man.Detach += new Phidget22.Events.ManagerDetachEventHandler(man_Detach);
 			}
@@ -483,10 +483,10 @@ namespace zenviBex
 			}
 
 			//Handle accumulation of SBC data about what Firmware upgrades might be relevant
-			BackgroundWorker HubUpdateWorder = new BackgroundWorker();
-			HubUpdateWorder.DoWork += new DoWorkEventHandler(HubUpdateWorder_DoWork);
-			HubUpdateWorder.RunWorkerCompleted += new RunWorkerCompletedEventHandler(HubUpdateWorder_RunWorkerCompleted);
-			HubUpdateWorder.RunWorkerAsync();
+			BackgroundWorker HubUpdateWorker = new BackgroundWorker();
+			HubUpdateWorker.DoWork += new DoWorkEventHandler(HubUpdateWorker_DoWork);
+			HubUpdateWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(HubUpdateWorker_RunWorkerCompleted);
+			HubUpdateWorker.RunWorkerAsync();
 
 			updatePortInfoTimer.Start();
 		}
@@ -514,7 +514,7 @@ namespace zenviBex
 			}
 		}
 
-		private void HubUpdateWorder_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+		private void HubUpdateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			if (e.Error == null)
 			{
@@ -529,7 +529,7 @@ namespace zenviBex
 			}
 		}
 
-		private void HubUpdateWorder_DoWork(object sender, DoWorkEventArgs e)
+		private void HubUpdateWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
 			e.Result = PhidgetDownloads.getHUB5000Versions();
 		}
@@ -623,7 +623,7 @@ namespace zenviBex
 				Phidget22.Log.WriteLine(LogLevel.Debug, "ControlPanel", "Server Removed: " + e.Server.Name);
 
 				//Device - Remove any existing similar server
-				List<_Phidget_ListItem> listItemsToRemove = attachedPhidgets.Where(c => c is _Computer && ((_Computer)c).serverUniqueName == e.Server.Name).ToList();
+				List<_Phidget_ListItem> listItemsToRemove = attachedPhidgets.Where(c => c is _Computer && c.serverUniqueName == e.Server.Name).ToList();
 				foreach (_Phidget_ListItem listItem in listItemsToRemove)
 				{
 
@@ -631,7 +631,7 @@ namespace zenviBex
 					if (listItem.children.Count == 0)
 					{
 						attachedPhidgets.Remove(listItem);
-						((BrightIdeasSoftware.ObjectListView)devicesTable).RemoveObject(listItem);
+						devicesTable.RemoveObject(listItem);
 					}
 					else
 					{
@@ -919,7 +919,7 @@ namespace zenviBex
 		private LinkedList<KeyValuePair<ExpandCollapse, _Phidget_ListItem>> itemsToExpandCollapse;
 		List<_Phidget_ListItem> attachedPhidgets;
 		List<_PhidgetSBC_ListItem> attachedPhidgetSBCs;
-		ZenviBex man;
+		Manager man;
 		bool exit = false;
 		bool okToSaveSettings = false;
 		bool IsAdmin;
@@ -1167,7 +1167,7 @@ namespace zenviBex
 				about.ShowDialog(this);
 		}
 
-		private void getAdminRighstButton_Click(object sender, EventArgs e)
+		private void getAdminRightsButton_Click(object sender, EventArgs e)
 		{
 			elevateToAdmin(startupState.ChangeParams);
 		}
